@@ -1,0 +1,82 @@
+using System;
+using UnityEngine;
+using UnityScript.Lang;
+
+/// <summary>
+/// Scrolls a credits text upward from the bottom of the screen and returns to scene 0 when it
+/// scrolls off or the mouse is clicked.
+/// </summary>
+[Serializable]
+public class gui_credits : MonoBehaviour
+{
+	public TextAsset creditsFile;
+
+	public GameObject creditsGuiTextPrefab;
+
+	public float textSpeed;
+
+	private GameObject creditsGuiText;
+
+	private object gameEvents;
+
+	public GUIStyle mainmenu;
+
+	public gui_credits()
+	{
+		textSpeed = 0.1f;
+	}
+
+	public virtual void Start()
+	{
+		// The colour is set on the prefab's shared material before instantiating, so the clone
+		// starts white.
+		creditsGuiTextPrefab.guiText.material.color = Color.white;
+		creditsGuiText = (GameObject)UnityEngine.Object.Instantiate(creditsGuiTextPrefab, new Vector3(0.25f, 0f, 0f), Quaternion.identity);
+		creditsGuiText.guiText.text = creditsFile.text;
+		GameObject gameObject = GameObject.Find("Main Camera");
+		// Looked up by name; if "Main Camera" is absent this throws.
+		gameEvents = gameObject.gameObject.GetComponentInChildren(typeof(events_game));
+		GameObject gameObject2 = GameObject.Find("Settings");
+		GameObject gameObject3 = GameObject.Find("audio_PersistentSounds");
+		// The credits theme plays only when both the settings and persistent-sound objects exist
+		// in the scene.
+		if ((bool)gameObject2 && (bool)gameObject3)
+		{
+			gui_store gui_store = (gui_store)gameObject2.GetComponent(typeof(gui_store));
+			audio_PersistentSounds audio_PersistentSounds = (audio_PersistentSounds)gameObject3.GetComponent(typeof(audio_PersistentSounds));
+			if (gui_store.play_credits_theme)
+			{
+				audio_PersistentSounds.PlayCreditsTheme();
+			}
+		}
+	}
+
+	public virtual void Update()
+	{
+		float y = textSpeed * 2f * Time.deltaTime + creditsGuiText.transform.position.y;
+		Vector3 position = creditsGuiText.transform.position;
+		position.y = y;
+		creditsGuiText.transform.position = position;
+		// 8 is in viewport units where 1 is the screen top, so the text keeps rising well past the
+		// edge before the scene changes.
+		if (creditsGuiText.transform.position.y > 8f)
+		{
+			// Reset is invoked by name on the untyped component before scene 0 is loaded.
+			UnityRuntimeServices.Invoke(gameEvents, "ResetLevels", new object[0], typeof(MonoBehaviour));
+			Application.LoadLevel(0);
+		}
+	}
+
+	public virtual void OnGUI()
+	{
+		if (Input.GetMouseButtonDown(0))
+		{
+			UnityRuntimeServices.Invoke(gameEvents, "ResetLevels", new object[0], typeof(MonoBehaviour));
+			Application.LoadLevel(0);
+		}
+	}
+
+	public virtual void Main()
+	{
+	}
+}

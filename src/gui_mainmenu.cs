@@ -1,0 +1,640 @@
+using System;
+using System.Collections;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityScript.Lang;
+
+/// <summary>
+/// Needs the localization component on this object, but Start reads localization from the Settings
+/// object, so the copy here serves only as a requirement.
+/// </summary>
+[Serializable, RequireComponent(typeof(localization_reader))]
+public class gui_mainmenu : MonoBehaviour
+{
+	public Texture2D title;
+
+	public Texture2D anim;
+
+	public GUIStyle back;
+
+	public int max_flags_per_row = 0;
+
+	public GameObject settingsPrefab = null;
+
+	public GameObject audioPrefab = null;
+
+	public Texture2D whiteOutTexture = null;
+
+	public float fadeSpeed = 0.45f;
+
+	private int start_height = 40;
+
+	private float menu_speed = 450;
+
+	private Hashtable gui_flags;
+
+	private GUIStyle credits;
+
+	private GUIStyle options;
+
+	private GUIStyle start;
+
+	private GUIStyle sound_on;
+
+	private GUIStyle sound_off;
+
+	private GUIStyle music_on;
+
+	private GUIStyle music_off;
+
+	private GUIStyle shadows_on;
+
+	private GUIStyle shadows_off;
+
+	private GUIStyle main_menu;
+
+	private intro_AnimationControl script_animationControl = null;
+
+	private audio_PersistentSounds script_persistentSounds = null;
+
+	private localization_reader script_localization = null;
+
+	private gui_store script_settings = null;
+
+	private gui_level script_gui = null;
+
+	private string current_lang;
+
+	private GUIStyle selected_style;
+
+	private float alphaOut = 0f;
+
+	private Rect screenRect;
+
+	private float splitX = 0;
+
+	/// <summary>
+	/// Starts as intro, so the fade-in branch in OnGUI runs unless Start switches straight to the
+	/// main page.
+	/// </summary>
+	private MenuItems menu = MenuItems.intro;
+
+	public gui_mainmenu()
+	{
+	}
+
+	public void Start()
+	{
+		gui_mainmenu gui_mainmenu = this;
+
+		// Reuses the sound object that survives scene loads, so coming back to the menu never
+		// creates a second one.
+		GameObject gameObject = GameObject.Find( "audio_PersistentSounds" );
+		if ( !gameObject )
+		{
+			gameObject = (GameObject) (object) GameObject.Instantiate( audioPrefab );
+
+			gameObject.name = "audio_PersistentSounds";
+		}
+
+		script_persistentSounds = ( audio_PersistentSounds) (object) gameObject.GetComponent( typeof( audio_PersistentSounds ) );
+
+		// The Settings object holds localization and stored settings; it is created from the
+		// prefab only when no earlier scene left one behind.
+		GameObject gameObject2 = GameObject.Find( "Settings" );
+		if ( !gameObject2 )
+		{
+			gameObject2 = (GameObject) (object) GameObject.Instantiate( settingsPrefab );
+
+			gameObject2.name = "Settings";
+		}
+
+		script_localization = ( localization_reader) (object) gameObject2.GetComponent( typeof( localization_reader ) );
+
+		script_settings = ( gui_store) (object) gameObject2.GetComponent( typeof( gui_store ) );
+
+		script_gui = ( gui_level) (object) GetComponent( typeof( gui_level ) );
+
+		// Must run after localization is found, since every button and flag style is loaded
+		// through it.
+		gui_mainmenu.SetGUIItems();
+
+		script_persistentSounds.PlayIntroTheme();
+
+		GameObject gameObject3 = GameObject.Find( "IntroScene" );
+
+		// Assumes the scene has an object named IntroScene; without it this line throws and the
+		// rest of Start is skipped.
+		script_animationControl = ( intro_AnimationControl) (object) gameObject3.GetComponent( typeof( intro_AnimationControl ) );
+
+		script_animationControl.Init();
+
+		script_animationControl.StartCoroutine_Auto( script_animationControl.StartAnimation( IntroAnimationDone ) );
+		// The first start skips the fade-in and opens the main page at once; later returns to the
+		// menu fade in first.
+		if ( script_settings.first_time_start )
+		{
+			menu = MenuItems.main;
+
+			script_settings.first_time_start = false;
+		}
+		else
+		{
+			menu = MenuItems.intro;
+		}
+
+		// Overshoots the screen by 20 pixels on each side so the white-out box leaves no edge
+		// uncovered.
+		screenRect = checked( new Rect(-20f, -20f, (float) (Screen.width + 40), (float) (Screen.height + 40) ) );
+	}
+
+	/// <summary>
+	/// Restarts the intro animation each time it ends, so it loops while the menu is open.
+	/// </summary>
+	public void IntroAnimationDone()
+	{
+		script_animationControl.Init();
+
+		script_animationControl.StartCoroutine_Auto( script_animationControl.StartAnimation( IntroAnimationDone ) );
+	}
+
+	public void OnGUI()
+	{
+		gui_mainmenu gui_mainmenu = this;
+
+		Action<float> showMainMenu = ShowMainMenu;
+
+		Action<float> showOptionsMenu = ShowOptionsMenu;
+
+		// Flags are hidden only on the credits page, but the title is always drawn.
+		gui_mainmenu.ShowBackground( menu != MenuItems.credits );
+		switch ( menu)
+		{
+		case MenuItems.intro:
+			{
+				if ( script_gui.FadeIn( false ) )
+				{
+					script_gui.ResetValues();
+
+					menu = MenuItems.main;
+				}
+
+				// The main page is drawn during the fade-in, so buttons are visible and clickable
+				// before it ends.
+				showMainMenu.Invoke( (float) 0);
+
+				break;
+			}
+		case MenuItems.main:
+			showMainMenu.Invoke( (float) 0);
+
+			break;
+		case MenuItems.options:
+			showOptionsMenu.Invoke( (float) 0);
+
+			break;
+		// Slides both pages left together, the options page one screen width behind, until it
+		// reaches x = 0.
+		case MenuItems.main_out:
+			showMainMenu.Invoke( (float) splitX);
+
+			showOptionsMenu.Invoke( (float) (splitX + Screen.width) );
+
+			// Moves at menu_speed pixels per second; at 450 and a width of 900 the slide takes two
+			// seconds.
+			splitX -= menu_speed * Time.deltaTime;
+
+			// Compared with minus the width, so a large frame step that overshoots still ends the
+			// slide.
+			if ( !(splitX > Screen.width * -1) )
+			{
+				menu = MenuItems.options;
+				splitX = 0;
+			}
+
+			break;
+
+		case MenuItems.options_out:
+			showOptionsMenu.Invoke( (float) splitX );
+
+			showMainMenu.Invoke( (float) (splitX + Screen.width) );
+
+			splitX -= menu_speed * Time.deltaTime;
+
+			if ( !(splitX > Screen.width * -1) )
+			{
+				menu = MenuItems.main;
+
+				splitX = 0;
+			}
+
+			break;
+		case MenuItems.start_game:
+			showMainMenu.Invoke( (float) 0 );
+
+			// FadeOut returns false until it is fully white, so the scene loads only after the
+			// white-out ends.
+			if ( gui_mainmenu.FadeOut() )
+			{
+				script_persistentSounds.StartCoroutine_Auto( script_persistentSounds.StopIntroTheme() );
+
+				script_persistentSounds.StartCoroutine_Auto( script_persistentSounds.StopAnimationSounds() );
+
+				script_settings.play_credits_theme = true;
+
+				// Loads the scene at build index 1, the first level.
+				SceneManager.LoadScene( 1 );
+			}
+
+			break;
+		case MenuItems.credits:
+			if ( script_gui.ShowCredits() )
+			{
+				menu = MenuItems.main;
+			}
+
+			break;
+		}
+	}
+
+	public void SetGUIItems()
+	{
+		gui_mainmenu gui_mainmenu = this;
+
+		// Called again on each language change, so every button texture is reloaded for the new
+		// language.
+		start = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "start_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "start_hover" ), typeof( string ) ) );
+
+		options = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "settings_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "settings_hover" ), typeof( string ) ) );
+
+		credits = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "credits_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "credits_hover" ), typeof( string ) ) );
+
+		sound_on = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "sound_on_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "sound_on_hover" ), typeof( string ) ) );
+
+		sound_off = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "sound_off_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "sound_off_hover" ), typeof( string ) ) );
+
+		music_on = gui_mainmenu.LoadGUIStyle(( string) RuntimeServices.Coerce( script_localization.GetIcon( "music_on_normal" ), typeof( string ) ), ( string) RuntimeServices.Coerce( script_localization.GetIcon( "music_on_hover" ), typeof( string ) ) );
+
+		music_off = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "music_off_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "music_off_hover" ), typeof( string ) ) );
+
+		shadows_on = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "shadows_on_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "shadows_on_hover" ), typeof( string ) ) );
+
+		shadows_off = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "shadows_off_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "shadows_off_hover" ), typeof( string ) ) );
+
+		main_menu = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "main_menu_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "main_menu_hover" ), typeof( string ) ) );
+
+		// Rebuilt from scratch so flags from an earlier language selection do not linger.
+		gui_flags = new Boo.Lang.Hash();
+
+		Hashtable flags = script_localization.GetFlags();
+
+		current_lang = script_localization.GetCurrentLanguageName();
+
+		DictionaryEntry dictionaryEntry;
+
+		GUIStyle gUIStyle;
+
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator( (object) flags );
+		while ( enumerator.MoveNext() )
+		{
+			dictionaryEntry = (DictionaryEntry) enumerator.Current;
+
+			gUIStyle = null;
+			if ( RuntimeServices.EqualityOperator( dictionaryEntry.Key, current_lang ) )
+			{
+				// The selected flag uses its active texture for both states, so hovering over it
+				// shows no change.
+				gUIStyle = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "active" } ), typeof( string ) ), (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "active" } ), typeof( string ) ) );
+			}
+			else
+			{
+				gUIStyle = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "normal" } ), typeof( string ) ), (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "hover" } ), typeof( string ) ) );
+			}
+
+			gUIStyle.name = (string) RuntimeServices.Coerce( dictionaryEntry.Key, typeof( string ) );
+
+			gui_flags[dictionaryEntry.Key] = gUIStyle;
+			if ( RuntimeServices.EqualityOperator( dictionaryEntry.Key, current_lang ) )
+			{
+				selected_style = gUIStyle;
+
+				// Swaps the current flag's textures once on load; ToggleFlag on the old and new
+				// flag later keeps only one swapped.
+				gui_mainmenu.ToggleFlag(gUIStyle );
+			}
+		}
+	}
+
+	/// <summary>
+	/// Swaps normal and hover backgrounds; calling it twice restores the style.
+	/// </summary>
+	private void ToggleFlag(GUIStyle style)
+	{
+		Texture2D background = style.normal.background;
+
+		style.normal.background = style.hover.background;
+
+		style.hover.background = background;
+	}
+
+	private void ShowBackground(bool showFlags)
+	{
+		gui_mainmenu gui_mainmenu = this;
+
+		gui_mainmenu.CenterLabel( start_height, title );
+		if ( showFlags )
+		{
+			// Flags are laid out right to left from the screen's right edge, wrapping after
+			// max_flags_per_row.
+			float num = Screen.width;
+			float num2 = 0;
+			float num3 = 0;
+
+			int num4 = 0;
+
+			DictionaryEntry dictionaryEntry;
+
+			string language;
+
+			GUIStyle gUIStyle ;
+
+			Rect screenRect;
+
+			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator( (object) gui_flags );
+			while ( enumerator.MoveNext() )
+			{
+				dictionaryEntry = (DictionaryEntry) enumerator.Current;
+
+				language = (string) RuntimeServices.Coerce( dictionaryEntry.Key, typeof( string ) );
+
+				gUIStyle = (GUIStyle) RuntimeServices.Coerce( dictionaryEntry.Value, typeof( GUIStyle ) );
+
+				// The rectangle is taken after moving left by the flag width, so the flag ends at
+				// the previous x.
+				num -= gUIStyle.normal.background.width;
+
+				screenRect = new Rect( num, num2, (float) gUIStyle.normal.background.width, (float) gUIStyle.normal.background.height );
+
+				num3 = Mathf.Max( (float) gUIStyle.normal.background.height, num3 );
+
+				num4 = checked( num4 + 1 );
+				// With max_flags_per_row at 0 the counter never equals it after the increment, so
+				// all flags stay on one row.
+				if ( num4 == max_flags_per_row )
+				{
+					num4 = 0;
+
+					// Drops by the tallest flag seen so far plus a 2 pixel gap; the tallest is not
+					// reset per row.
+					num2 += num3 + 2;
+
+					num = Screen.width;
+				}
+				if ( GUI.Button( screenRect, string.Empty, gUIStyle ) )
+				{
+					script_localization.SetLanguage( language );
+
+					script_persistentSounds.PlayClick();
+
+					// The old flag is swapped back before the new one is swapped, so only one flag
+					// shows its swapped look.
+					gui_mainmenu.ToggleFlag( selected_style );
+
+					gui_mainmenu.ToggleFlag( gUIStyle );
+
+					selected_style = gUIStyle;
+
+					current_lang = language;
+
+					// Rebuilds gui_flags while it is being enumerated here; the loop keeps using
+					// the old table.
+					gui_mainmenu.SetGUIItems();
+				}
+			}
+		}
+	}
+
+	private void ShowMainMenu( float left )
+	{
+		gui_mainmenu gui_mainmenu = this;
+		// Index 0 is the title texture, drawn only as spacing, so button results start at 1.
+		int num = gui_mainmenu.ShowMenu( left, new object[4]
+		{
+			title,
+			start,
+			options,
+			credits
+		}, MenuItems.main);
+		if ( num != -1 )
+		{
+			script_persistentSounds.PlayClick();
+		}
+		switch ( num)
+		{
+		case 1:
+			menu = MenuItems.start_game;
+
+			break;
+		case 2:
+			menu =MenuItems.main_out;
+
+			break;
+		case 3:
+			script_gui.ResetValues();
+
+			menu = MenuItems.credits;
+
+			break;
+		}
+	}
+
+	private void ShowOptionsMenu( float left )
+	{
+		gui_mainmenu gui_mainmenu = this;
+
+		object[] array = new object[5]
+		{
+			title,
+
+			sound_on,
+
+			music_on,
+
+			shadows_on,
+
+			main_menu
+		};
+
+		// Each toggle slot holds the on or off style matching the stored setting.
+		if ( !script_settings.sound_on )
+		{
+			array[1] = sound_off;
+		}
+
+		if ( !script_settings.music_on )
+		{
+			array[2] = music_off;
+		}
+
+		if ( !script_settings.shadows_on )
+		{
+			array[3] = shadows_off;
+		}
+
+		int num = gui_mainmenu.ShowMenu( left, array, MenuItems.options );
+
+		if ( num != -1 )
+		{
+			script_persistentSounds.PlayClick();
+		}
+
+		switch ( num)
+		{
+		case 1:
+			script_settings.sound_on = !script_settings.sound_on;
+
+			script_persistentSounds.UpdateSettings();
+
+			break;
+		case 2:
+			script_settings.music_on = !script_settings.music_on;
+
+			script_persistentSounds.UpdateSettings();
+
+			break;
+		case 3:
+			script_settings.shadows_on = !script_settings.shadows_on;
+
+			break;
+		default:
+			// The last item is the back button, which starts the slide back to the main page.
+			if ( num == array.Length - 1 )
+			{
+				menu = MenuItems.options_out;
+			}
+
+			break;
+		}
+	}
+
+	private int ShowMenu(float left, object[] items, MenuItems m_type)
+	{
+		gui_mainmenu gui_mainmenu = this;
+
+		// Alpha falls linearly with slide offset: at left = -450 on an 900 wide screen it is 0.5.
+		float num = ( (float) (Screen.width) - ( (float) (Mathf.Abs( left ) ) ) ) / (float) (Screen.width);
+
+		Color color = GUI.color;
+
+		color.a = num;
+
+		GUI.color = color;
+
+		float y = start_height;
+
+		int result = -1;
+
+		object o;
+
+		// The group shifts every item by left, so item positions stay screen-centred inside it.
+		GUI.BeginGroup( new Rect( left, (float) 0, (float) Screen.width, (float) Screen.height ) );
+
+		for ( int i = 0; i < items.Length; i++ )
+		{
+			o = items[RuntimeServices.NormalizeArrayIndex( items, i )];
+
+			if ( RuntimeServices.EqualityOperator( o.GetType(), typeof( GUIStyle ) ) )
+			{
+				// A button still draws on the page that is sliding, but a click counts only when
+				// menu equals m_type, so no clicks register mid-slide.
+				if ( gui_mainmenu.CenterButton( y, (GUIStyle) RuntimeServices.Coerce( o, typeof( GUIStyle ) ) ) && m_type == menu )
+				{
+					result = i;
+				}
+
+				// Non-style items are textures; each row advances by the texture height plus 2
+				// pixels.
+				y = RuntimeServices.UnboxSingle( RuntimeServices.InvokeBinaryOperator( "op_Addition", y, RuntimeServices.InvokeBinaryOperator( "op_Addition", RuntimeServices.GetProperty( RuntimeServices.GetProperty( RuntimeServices.GetProperty( o, "normal" ), "background" ), "height" ), 2 ) ) );
+			}
+			else
+			{
+				y = RuntimeServices.UnboxSingle( RuntimeServices.InvokeBinaryOperator( "op_Addition", y, RuntimeServices.InvokeBinaryOperator( "op_Addition", RuntimeServices.GetProperty( o, "height" ), 2 ) ) );
+			}
+		}
+
+		GUI.EndGroup();
+
+		return result;
+	}
+
+	/// <summary>
+	/// An empty or null path leaves that state with no background.
+	/// </summary>
+	private GUIStyle LoadGUIStyle( string normal_path, string hover_path)
+	{
+		GUIStyle gUIStyle = new GUIStyle();
+
+		if ( normal_path != null && normal_path != string.Empty)
+		{
+			gUIStyle.normal.background = (Texture2D) (object) Texture2D.Instantiate( Resources.Load( normal_path ) );
+		}
+
+		if ( hover_path != null && hover_path != string.Empty)
+		{
+			gUIStyle.hover.background = (Texture2D) (object) Texture2D.Instantiate( Resources.Load( hover_path ) );
+		}
+
+		return gUIStyle;
+	}
+
+	private void CenterLabel( float y, Texture2D texture)
+	{
+		int num = checked( Screen.width / 2 - texture.width / 2 );
+
+		GUI.Label( new Rect( num, y, (float) texture.width, (float) texture.height ), texture );
+	}
+
+	private bool CenterButton( float y, GUIStyle style)
+	{
+		Texture2D background = style.normal.background;
+
+		int num = checked( Screen.width / 2 - background.width / 2 );
+
+		return GUI.Button( new Rect( num, y, (float) background.width, (float) background.height ), string.Empty, style );
+	}
+
+	public bool FadeOut()
+	{
+		Color color;
+
+		// Runs at most once per call; each OnGUI frame adds fadeSpeed times the frame time, so at
+		// 0.45 the fade lasts about 2.2 seconds.
+		while ( alphaOut < 1f )
+		{
+			alphaOut += 1f * fadeSpeed * Time.deltaTime;
+
+			float a = alphaOut;
+
+			color = GUI.color;
+
+			color.a = a;
+
+			GUI.color = color;
+
+			// A low depth draws the white-out above other GUI scripts.
+			GUI.depth = -1000;
+
+			GUI.Box( screenRect, whiteOutTexture );
+
+			return false;
+		}
+		GUI.Box( screenRect, whiteOutTexture );
+
+		return true;
+	}
+
+	public void Main()
+	{
+	}
+}

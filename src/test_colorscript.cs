@@ -1,0 +1,23 @@
+using System;
+using UnityEngine;
+using Boo.Lang.Runtime;
+using UnityScript.Lang;
+/// <summary>
+/// Tints the object red through its material instance.
+/// </summary>
+[Serializable]
+public class test_colorscript : MonoBehaviour
+{
+	public test_colorscript() //Constructor
+	{
+	}
+	public virtual void ChangeColor(Transform obj)
+	{
+		// Returns without changes when obj is null or destroyed.
+		if ((bool)obj)
+			obj.renderer.material.color = Color.red;
+	}
+	public virtual void Main()
+	{
+	}
+}
