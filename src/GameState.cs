@@ -24,4 +24,5 @@ public enum GameState
 	startup,
 	outro,
 	credits,
+	pre_speech_restart,
 }

@@ -95,27 +95,27 @@ public class algorithms_pathfinding : MonoBehaviour
 
         if (Mathf.Round(cellToCheck.eulerAngles.x) == 0 && Mathf.Round(cellToCheck.eulerAngles.z) == 0)					//Depending on the rotation of the cell, the type should be different
         {
-            return tileAttributes.tile1.tileType;
+            return (int)tileAttributes.tile1.tileType;
         }
         else if (Mathf.Round(cellToCheck.eulerAngles.x) == 90 && Mathf.Round(cellToCheck.eulerAngles.z) == 0)
         {
-            return tileAttributes.tile2.tileType;
+            return (int)tileAttributes.tile2.tileType;
         }
         else if (Mathf.Round(cellToCheck.eulerAngles.x) == 0 && Mathf.Round(cellToCheck.eulerAngles.z) == 90)				//Depending on the rotation of the cell, the type should be different
         {
-            return tileAttributes.tile3.tileType;
+            return (int)tileAttributes.tile3.tileType;
         }
         else if (Mathf.Round(cellToCheck.eulerAngles.x) == 0 && Mathf.Round(cellToCheck.eulerAngles.z) == 270)
         {
-            return tileAttributes.tile4.tileType;
+            return (int)tileAttributes.tile4.tileType;
         }
         else if (Mathf.Round(cellToCheck.eulerAngles.x) == 270 && Mathf.Round(cellToCheck.eulerAngles.z) == 0)
         {
-            return tileAttributes.tile5.tileType;
+            return (int)tileAttributes.tile5.tileType;
         }
         else if (Mathf.Round(cellToCheck.eulerAngles.x) == 0 && Mathf.Round(cellToCheck.eulerAngles.z) == 180)
         {
-            return tileAttributes.tile6.tileType;
+            return (int)tileAttributes.tile6.tileType;
         }
 
 
@@ -137,27 +137,27 @@ public class algorithms_pathfinding : MonoBehaviour
 
         if (Mathf.Round(cellToCheck.eulerAngles.x) == 0 && Mathf.Round(cellToCheck.eulerAngles.z) == 0)
         {
-            tileAttributes.tile1.tileType = cellType;
+            tileAttributes.tile1.tileType = (tileTypes)cellType;
         }
         if (Mathf.Round(cellToCheck.eulerAngles.x) == 90 && Mathf.Round(cellToCheck.eulerAngles.z) == 0)
         {
-            tileAttributes.tile2.tileType = cellType;
+            tileAttributes.tile2.tileType = (tileTypes)cellType;
         }
         if (Mathf.Round(cellToCheck.eulerAngles.x) == 0 && Mathf.Round(cellToCheck.eulerAngles.z) == 90)
         {
-            tileAttributes.tile3.tileType = cellType;
+            tileAttributes.tile3.tileType = (tileTypes)cellType;
         }
         if (Mathf.Round(cellToCheck.eulerAngles.x) == 0 && Mathf.Round(cellToCheck.eulerAngles.z) == 270)
         {
-            tileAttributes.tile4.tileType = cellType;
+            tileAttributes.tile4.tileType = (tileTypes)cellType;
         }
         if (Mathf.Round(cellToCheck.eulerAngles.x) == 270 && Mathf.Round(cellToCheck.eulerAngles.z) == 0)
         {
-            tileAttributes.tile5.tileType = cellType;
+            tileAttributes.tile5.tileType = (tileTypes)cellType;
         }
         if (Mathf.Round(cellToCheck.eulerAngles.x) == 0 && Mathf.Round(cellToCheck.eulerAngles.z) == 180)
         {
-            tileAttributes.tile6.tileType = cellType;
+            tileAttributes.tile6.tileType = (tileTypes)cellType;
         }
 
         return 0;

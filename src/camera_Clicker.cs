@@ -285,7 +285,8 @@ public class camera_Clicker : MonoBehaviour
         switch (state)
         {
             case GameState.pre_speech:
-                if (RuntimeServices.ToBool(RuntimeServices.Invoke(gui, "FadeIn", new object[] { false })))
+            case GameState.pre_speech_restart:
+                if (RuntimeServices.ToBool(RuntimeServices.Invoke(gui, "FadeIn", new object[] { levelRestarted })))
                 {
                     UnityRuntimeServices.Invoke(gui, "ResetValues", new object[0], typeof(MonoBehaviour));
                     state = GameState.speech;
@@ -1002,7 +1003,7 @@ public class camera_Clicker : MonoBehaviour
         playerCharacter.animation.Stop();
         playerCharacter.animation.CrossFade("walk", 0.15f);
         
-        yield return script_move.StartCoroutine_Auto(script_move.MoveObject(playerCharacter, playerSpeed, player_path, () => GotoInput(), () => script_move.preApproachMonk(), () => script_move.postApproachMonk()));
+        yield return script_move.StartCoroutine_Auto(script_move.MoveObject(playerCharacter, playerSpeed, player_path, new CompilerGenerated.fc(GotoInput), new CompilerGenerated.fd(script_move.preApproachMonk), new CompilerGenerated.fe(script_move.postApproachMonk)));
         this.SetAnimationSpeed(1, playerCharacter);
         playerCharacter.animation.CrossFade("standing idle", 0.15f);
         timeAtLastMove = Time.time;
@@ -1190,7 +1191,7 @@ public class camera_Clicker : MonoBehaviour
                 if (movingEnemy.animation.IsPlaying("impatient") || movingEnemy.animation.IsPlaying("salut")) movingEnemy.animation.Stop();
 
                 // GotoEndLevel runs when the soldier reaches the monk and sets the ending state.
-                yield return script_move.StartCoroutine_Auto(script_move.MoveSoldierObject(newPositionForSoldier, enemySpeed, def_path, () => GotoEndLevel(), () => script_move.preApproachSoldier(), () => script_move.postApproachSoldier()));
+                yield return script_move.StartCoroutine_Auto(script_move.MoveSoldierObject(newPositionForSoldier, enemySpeed, def_path, new CompilerGenerated.fc(GotoEndLevel), new CompilerGenerated.fd(script_move.preApproachSoldier), new CompilerGenerated.fe(script_move.postApproachSoldier)));
                 SetAnimationSpeed(1, newPositionForSoldier);
             }
             else GotoInput();

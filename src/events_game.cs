@@ -59,12 +59,12 @@ public class events_game : MonoBehaviour
 	{
 	}
 	
-	public UnityScript.Lang.Array GetAndRemoveLastTurn()
+	public Boo.Lang.Hash GetAndRemoveLastTurn()
 	{
 		// On an empty history this index is -1 and the read fails.
 		object lastTurn = turns[turns.length - 1];
 		turns.RemoveAt(turns.length - 1);
-		return (UnityScript.Lang.Array) RuntimeServices.Coerce(lastTurn, typeof(UnityScript.Lang.Array));
+		return (Boo.Lang.Hash) RuntimeServices.Coerce(lastTurn, typeof(Boo.Lang.Hash));
 	}
 	
 	public void Main()

@@ -130,7 +130,7 @@ public class gui_mainmenu : MonoBehaviour
 
 		script_animationControl.Init();
 
-		script_animationControl.StartCoroutine_Auto( script_animationControl.StartAnimation( IntroAnimationDone ) );
+		script_animationControl.StartCoroutine_Auto( script_animationControl.StartAnimation( new CompilerGenerated.fc(IntroAnimationDone) ) );
 		// The first start skips the fade-in and opens the main page at once; later returns to the
 		// menu fade in first.
 		if ( script_settings.first_time_start )
@@ -156,7 +156,7 @@ public class gui_mainmenu : MonoBehaviour
 	{
 		script_animationControl.Init();
 
-		script_animationControl.StartCoroutine_Auto( script_animationControl.StartAnimation( IntroAnimationDone ) );
+		script_animationControl.StartCoroutine_Auto( script_animationControl.StartAnimation( new CompilerGenerated.fc(IntroAnimationDone) ) );
 	}
 
 	public void OnGUI()

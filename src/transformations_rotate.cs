@@ -66,7 +66,7 @@ public class transformations_rotate : MonoBehaviour
 			{
 				array3[RuntimeServices.NormalizeArrayIndex(array3, j)] = (Transform)RuntimeServices.Coerce(array[num2++], typeof(Transform));
 			}
-			array2.Add(array3);
+			array2.Add(new UnityScript.Lang.Array(array3));
 		}
 		return array2;
 	}
