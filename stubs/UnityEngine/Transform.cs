@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         Vector3 pos, scale = Vector3.one;
@@ -76,10 +74,7 @@ namespace UnityEngine
             par = null;
         }
 
-        public void Translate(float x, float y, float z) => Translate(x, y, z, Space.Self);
-
-        public void Translate(float x, float y, float z, Space relativeTo) =>
-            position += relativeTo == Space.World ? new Vector3(x, y, z) : rotation * new Vector3(x, y, z);
+        public void Translate(float x, float y, float z) => Translate(x, y, z, this);
 
         // Moves along the axes of relativeTo, or of the world when it is null.
         public void Translate(float x, float y, float z, Transform relativeTo) =>
