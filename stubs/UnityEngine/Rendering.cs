@@ -78,33 +78,14 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        Vector3[] verts = [], norms = [];
-        Vector2[] uvs = [];
+        Vector3[] verts = [];
         int[][] subs = [[]];
 
         public Vector3[] vertices { get => [.. verts]; set => verts = [.. value]; }
-        public Vector3[] normals { get => [.. norms]; set => norms = [.. value]; }
-        public Vector2[] uv { get => [.. uvs]; set => uvs = [.. value]; }
         public int[] triangles { get => subs.SelectMany(t => t).ToArray(); set => subs = [[.. value]]; }
-
-        public int subMeshCount
-        {
-            get => subs.Length;
-            set
-            {
-                var a = new int[value][];
-                for (int i = 0; i < value; i++) a[i] = i < subs.Length ? subs[i] : [];
-                subs = a;
-            }
-        }
+        public int subMeshCount => subs.Length;
 
         public int[] GetTriangles(int submesh) => [.. subs[submesh]];
-
-        public void SetTriangles(int[] triangles, int submesh)
-        {
-            subs = (int[][])subs.Clone();
-            subs[submesh] = [.. triangles];
-        }
     }
 
     public class MeshFilter : Component
