@@ -463,7 +463,7 @@ public class camera_Clicker : MonoBehaviour
             // is destroyed three seconds later.
             state = GameState.input;
             StartCoroutine_Auto(KillStartupLight());
-            Destroy(openingPortal, 3);
+            Destroy(openingPortal.gameObject, 3);
         }
         else if (Time.timeSinceLevelLoad - timeAtFadeout > 4)
         {
@@ -569,7 +569,7 @@ public class camera_Clicker : MonoBehaviour
             // component is only disabled, and the remaining direct children are destroyed.
             if (RuntimeServices.ToBool(RuntimeServices.GetProperty(particle, "parent")) && !RuntimeServices.EqualityOperator(RuntimeServices.GetProperty(RuntimeServices.GetProperty(particle, "parent"), "name"), openingPortalLight.name))
             {
-                UnityRuntimeServices.Invoke(particle, "Destroy", new System.Object[] { particle }, typeof(MonoBehaviour));
+                UnityRuntimeServices.Invoke(particle, "Destroy", new System.Object[] { RuntimeServices.GetProperty(particle, "gameObject") }, typeof(MonoBehaviour));
             }
             else if (RuntimeServices.ToBool(RuntimeServices.GetProperty(particle, "light")))
             {
@@ -577,7 +577,7 @@ public class camera_Clicker : MonoBehaviour
             }
             else
             {
-                UnityEngine.Object.Destroy((UnityEngine.Object)RuntimeServices.Coerce(particle, typeof(UnityEngine.Object)));
+                UnityEngine.Object.Destroy((UnityEngine.Object)RuntimeServices.Coerce(RuntimeServices.GetProperty(particle, "gameObject"), typeof(UnityEngine.Object)));
             }
         }
     }
@@ -600,7 +600,7 @@ public class camera_Clicker : MonoBehaviour
             }
             // The monk is removed only after the portal-in animation and any queued animations
             // end.
-            if (!playerCharacter.animation.isPlaying) Destroy(playerCharacter);
+            if (!playerCharacter.animation.isPlaying) Destroy(playerCharacter.gameObject);
         }
 
     }
@@ -628,7 +628,8 @@ public class camera_Clicker : MonoBehaviour
         System.Object particles = UnityRuntimeServices.Invoke(RuntimeServices.GetProperty(winningPortalLight, "gameObject"), "GetComponentsInChildren", new System.Object[] { typeof(Transform) }, typeof(MonoBehaviour));
         foreach (System.Object part in ((IEnumerable)(particles)))
         {
-            UnityRuntimeServices.Invoke(part, "Destroy", new System.Object[] { part }, typeof(MonoBehaviour));
+            // The light itself stays: it is switched off after the camera has tilted up.
+            if (!RuntimeServices.EqualityOperator(part, winningPortalLight)) UnityRuntimeServices.Invoke(part, "Destroy", new System.Object[] { RuntimeServices.GetProperty(part, "gameObject") }, typeof(MonoBehaviour));
         }
 
         bool done = true;
@@ -704,7 +705,7 @@ public class camera_Clicker : MonoBehaviour
         if (!cameraIsAtStartupPosition)
         {
             Vector3 loc = playerCharacter.transform.position;
-            UnityEngine.Object.Destroy(playerCharacter);
+            UnityEngine.Object.Destroy(playerCharacter.gameObject);
             playerCharacter = (Transform)RuntimeServices.Coerce(RuntimeServices.GetProperty(MonoBehaviour.Instantiate(outroSeq.buddhaPrefab, loc, Quaternion.identity), "transform"), typeof(Transform));
             playerCharacter.transform.LookAt(new Vector3(portalObject.transform.position.x * 2, playerCharacter.transform.position.y, -1));
             cameraIsAtStartupPosition = true;

@@ -263,7 +263,7 @@ public class intro_AnimationControl : MonoBehaviour
 		Transform[] array = karmaKube;
 		intro_AnimationControl.DoExplosion(array[RuntimeServices.NormalizeArrayIndex(array, number)], false);
 		Transform[] array2 = karmaKube;
-		UnityEngine.Object.Destroy((UnityEngine.Object)array2[RuntimeServices.NormalizeArrayIndex(array2, number)]);
+		UnityEngine.Object.Destroy((UnityEngine.Object)((Component)array2[RuntimeServices.NormalizeArrayIndex(array2, number)]).gameObject);
 	}
 
 	/// <summary>
@@ -373,7 +373,7 @@ public class intro_AnimationControl : MonoBehaviour
 		((Component)gateMesh).renderer.material = gateMat;
 		((Component)monk).renderer.material = monkMat;
 		((Component)monkFace).renderer.material = monkFaceMat;
-		UnityEngine.Object.Destroy((UnityEngine.Object)portalObj);
+		UnityEngine.Object.Destroy((UnityEngine.Object)((Component)portalObj).gameObject);
 		// The caller's callback runs last, after all materials are restored.
 		RuntimeServices.InvokeCallable(doneFunction, new object[0]);
 	}

@@ -72,7 +72,7 @@ public class tiles_karmakubes_movement : MonoBehaviour
         karmaScoreScript.AddKarma();
 
         state = MoveStates.notBegun;
-        Destroy(transform, 3);
+        Destroy(gameObject, 3);
     }
 
     public void DoTurnOffParticles()

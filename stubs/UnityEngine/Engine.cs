@@ -259,15 +259,16 @@ namespace UnityEngine
 
         // ---- destroying ----
 
+        // As in Unity, a Transform is not destroyed: the call logs an error and removes nothing.
         internal static void Destroy(Object obj, float t)
         {
-            if (obj is not null) toDestroy.Add((obj, now + t));
+            if (obj is Transform) Debug.LogError("Can't destroy the Transform of '" + obj.name + "': destroy its game object instead.");
+            else if (obj is not null) toDestroy.Add((obj, now + t));
         }
 
-        // A transform takes its game object with it; another component only leaves its object.
+        // A game object takes its children with it; a component only leaves its object.
         static void Kill(Object obj)
         {
-            if (obj is Transform t) obj = t.gameObject;
             if (obj.destroyed) return;
             if (obj is GameObject g)
             {
@@ -407,6 +408,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message?.ToString() ?? "Null");
+        public static void LogError(object message) => Console.Error.WriteLine(message?.ToString() ?? "Null");
     }
 }
 
