@@ -34,10 +34,10 @@ public class algorithms_pathfinding : MonoBehaviour
             int alt = (int)dist[u] + 1; 	//there would be code here to determine specific weight
 
             // The route is built as soon as end is extracted, because its distance is final at
-            // that point.
+            // that point. An end still at 100000 was never reached.
             if (u == end)
             { 
-                return this.ReducePath(prev, end); 
+                return (int)dist[u] < 100000 ? this.ReducePath(prev, end) : new Array(); 
             }
 
             foreach (Transform p in this.GetNeighbors(grid, (Vector2)pos[u]))

@@ -68,8 +68,8 @@ public class audio_Soundscape_RandomlyTriggered : MonoBehaviour
             audio.clip = clips[RuntimeServices.NormalizeArrayIndex(clips,UnityEngine.Random.Range(0,clips.Length))];
 
             // Scale gain by soundscape volume
-            runtimeVolume = (UnityEngine.Random.Range(minimumVolume, maximumVolume) * soundscapeVolume);
-			audio.volume = runtimeVolume;
+            runtimeVolume = UnityEngine.Random.Range(minimumVolume, maximumVolume);
+			audio.volume = (runtimeVolume * soundscapeVolume);
 
             // The random wait comes before playing, so the first sound is also delayed.
             yield return new WaitForSeconds(UnityEngine.Random.Range(minWait, maxWait));

@@ -1492,7 +1492,7 @@ public class camera_Clicker : MonoBehaviour
                     }
                     else if (hitNormal.x == 1)
                     {
-                        soldier.transform.LookAt(new Vector3(topGrid.length, soldier.transform.position.y, soldier.transform.position.y));
+                        soldier.transform.LookAt(new Vector3(topGrid.length, soldier.transform.position.y, soldier.transform.position.z));
                     }
                     
 

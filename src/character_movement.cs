@@ -7,15 +7,14 @@ using System.Collections.Generic;
 [System.Serializable]
 public class character_movement : MonoBehaviour
 {
-	public int crossfadeOffset;
+	public float crossfadeOffset;
 	private tiles_karmekubes script_karmakubes;
 	private karma_score script_karmascore;
     	
 	public character_movement()
 	{
 		float tempVar = 0.15f;
-		// The int cast truncates 0.15 to 0, so every CrossFade below gets a fade length of zero.
-		crossfadeOffset = (int) tempVar;
+		crossfadeOffset = tempVar;
 		script_karmakubes = null;
 		script_karmascore = null;
 	}

@@ -124,7 +124,7 @@ public class performance_Combine : MonoBehaviour{
 			
 				// Children on the z = 0 face, the top row or the last x column stay visible; all
 				// others and their descendants are turned off.
-				if(Mathf.Round(child.position.z) != 0 && Mathf.Round(child.position.y) != gridLength-1 && Mathf.Round(child.position.x) != gridLength-1){
+				if(Mathf.Round(child.position.z) != 0 && Mathf.Round(child.position.y) != gridLength && Mathf.Round(child.position.x) != gridLength){
 				
 					if(child.gameObject.renderer ){
 				
@@ -190,6 +190,14 @@ public class performance_Combine : MonoBehaviour{
 				continue;
 			}
 			
+			// The children that a combine with several materials made go, with their meshes.
+			if(filter.transform.name == "Combined mesh"){
+			
+				Destroy(filter.sharedMesh);
+				Destroy(filter.gameObject);
+				continue;
+			}
+			
 			// Turns every child renderer back on except cube_Box, including ones hidden by
 			// HideBackface.
 			filter.renderer.enabled = true;
@@ -198,11 +206,12 @@ public class performance_Combine : MonoBehaviour{
 		}
 		
 		Component combinedFilter = gameObject.GetComponent(typeof(MeshFilter));
-		// Removing this object's filter and turning off its renderer drops the single-material
-		// merged mesh.
+		// Removing this object's filter and mesh and turning off its renderer drops the
+		// single-material merged mesh; after several materials this object has neither.
+		if(combinedFilter) Destroy(((MeshFilter)combinedFilter).sharedMesh);
 		Destroy(combinedFilter);
 		
-		gameObject.renderer.enabled = false;
+		if(gameObject.renderer) gameObject.renderer.enabled = false;
 	
 	}
 	

@@ -144,10 +144,10 @@ public class performance_Combine_outro : MonoBehaviour
 				if (Mathf.Round(childCube.position.z) == 0)
 				{
 				}
-				else if (Mathf.Round(childCube.position.y) == checked(gridLength - 1))
+				else if (Mathf.Round(childCube.position.y) == gridLength)
 				{
 				}
-				else if (Mathf.Round(childCube.position.x) == checked(gridLength - 1))
+				else if (Mathf.Round(childCube.position.x) == gridLength)
 				{
 				}
 				else
@@ -209,8 +209,8 @@ public class performance_Combine_outro : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// Turns the source renderers back on and hides this object's own renderer; combined child
-	/// objects are left in place.
+	/// Turns the source renderers back on, removes the combined child objects and hides this
+	/// object's own renderer.
 	/// </summary>
 	public virtual void DoUnCombine()
 	{
@@ -225,14 +225,23 @@ public class performance_Combine_outro : MonoBehaviour
 			{
 				continue;
 			}
+			// The children that a combine with several materials made go.
+			if (RuntimeServices.EqualityOperator(RuntimeServices.GetProperty(RuntimeServices.GetProperty(meshFilter,"transform"),"name"),"Combined mesh"))
+			{
+				UnityEngine.Object.Destroy((UnityEngine.Object)RuntimeServices.Coerce(RuntimeServices.GetProperty(meshFilter,"gameObject"),typeof(UnityEngine.Object)));
+				continue;
+			}
 			bool temp4 = true;
 			System.Object temp5 = RuntimeServices.GetProperty(meshFilter, "renderer");
 			RuntimeServices.SetProperty(temp5, "enabled", temp4);
 			UnityRuntimeServices.PropagateValueTypeChanges(new UnityRuntimeServices.ValueTypeChange[]{new UnityRuntimeServices.MemberValueTypeChange(meshFilter, "renderer", temp5)});
 		}
 		System.Object particleFilter = gameObject.GetComponent(typeof(MeshFilter));		
-		UnityRuntimeServices.Invoke(particleFilter,"Destroy",new System.Object[]{particleFilter},typeof(MonoBehaviour));
-		gameObject.renderer.enabled = false;
+		// After a combine with several materials this object has no filter or renderer of its own.
+		if (RuntimeServices.ToBool(particleFilter))
+			UnityRuntimeServices.Invoke(particleFilter,"Destroy",new System.Object[]{particleFilter},typeof(MonoBehaviour));
+		if ((bool)gameObject.renderer)
+			gameObject.renderer.enabled = false;
 	}
 	public virtual void Main()
 	{

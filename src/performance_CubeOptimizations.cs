@@ -9,10 +9,9 @@ using UnityScript.Lang;
 public class performance_CubeOptimizations : MonoBehaviour
 {
 	/// <summary>
-	/// backSide stays null unless set elsewhere, and ChangeRenderingStateOfBackSideObjects depends
-	/// on it.
+	/// Set by the scene; ChangeRenderingStateOfBackSideObjects depends on it.
 	/// </summary>
-	private	GameObject	backSide;
+	public	GameObject	backSide;
 	/// <summary>
 	/// Used as the far z bound of the front face, so it must match the number of cells along an
 	/// edge.

@@ -24,6 +24,9 @@ public class tiles_soldier_mark : MonoBehaviour
         mat.color = color;
 
         if (mat.color.a <= 0)
+        {
+            Destroy(mat);
             Destroy(gameObject);
+        }
     }
 }

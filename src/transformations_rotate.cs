@@ -611,10 +611,11 @@ public class transformations_rotate : MonoBehaviour
 			UnityRuntimeServices.Update(cellEnumerator, transform);
 		}
 		// GetTopGrid is read while this slice's cells are already parented to the pivot and no
-		// longer direct children of the cube.
+		// longer direct children of the cube: the top layer keeps edge * edge - edge cells, so
+		// length is the edge less one, the highest cell index.
 		int length = GetTopGrid().length;
-		// The inner ground piece is added only when the pivot is not on the x == edge length plane
-		// and not on the z == 0 plane.
+		// The inner ground piece is added only when the pivot is not on the x == highest index
+		// plane (the right face) and not on the z == 0 plane (the front face).
 		if (!(Mathf.Round(side_obj.transform.position.x) == (float)length) && !(Mathf.Round(side_obj.transform.position.z) == 0f))
 		{
 			GameObject groundInside = (GameObject)UnityEngine.Object.Instantiate(groundInsidePrefab, side_obj.transform.position, Quaternion.identity);
@@ -628,8 +629,8 @@ public class transformations_rotate : MonoBehaviour
 				groundInside.transform.localEulerAngles = new Vector3(0f, 90f, 0f);
 				groundInside.transform.position = groundInside.transform.position + new Vector3(0.5f, 0f, 0f);
 			}
-			// The piece covers edge length + 1 on each side and is nearly flat. For example, edge
-			// 3 gives a 4 x 4 plate.
+			// The piece covers length + 1, the edge, on each side and is nearly flat. For example,
+			// edge 3 gives a 3 x 3 plate.
 			groundInside.transform.localScale = new Vector3(checked(length + 1), checked(length + 1), 1E-07f);
 			// Parenting the piece to the pivot means it turns with the slice. UnGroupSide then
 			// leaves it under the pivot, so it is destroyed along with the pivot.

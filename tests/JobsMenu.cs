@@ -30,6 +30,7 @@ public class JobsMenu : Jobs
         Assert.True(WaitFor(() => intro.IsPlaying("part1"), 16));
         Assert.Contains("audio_PersistentSounds:introPortalDisappearClip", Played);
         Assert.Equal(5, Named("intro_karma(Clone)"));
+        Assert.Equal(1, Named("portal_opening(Clone)"));
         Run("wait 0.5");
         Assert.Contains("audio_PersistentSounds:introClip1", Played);
         Assert.True(Sounds.introThemeSource.isPlaying);

@@ -156,6 +156,7 @@ public class JobsParts : Jobs
         scape.StartCoroutine(scape.stopSoundscape());
         Run("wait 1");
         Assert.InRange(wind.audio.volume, 0.05f, 0.3f);
+        Assert.Equal(wind.audio.volume, birds.audio.volume, 0.01f);
         Run("wait 0.7");
         Assert.False(wind.audio.isPlaying);
         Played.Clear();
@@ -236,7 +237,7 @@ public class JobsParts : Jobs
         Engine.Frame();
         Input.SetAxis("Horizontal", 0);
         Input.SetAxis("Vertical", 0);
-        Assert.True(Vector3.Distance(new Vector3(1.002f, 0, -0.501f), mover.transform.position) < 1e-5f);
+        Assert.True(Vector3.Distance(new Vector3(0.002f, 0, -0.001f), mover.transform.position) < 1e-5f);
         Run("wait 1.2");
         Assert.Equal(50.ToString("f2"), GUI.Calls.Single(c => c.Kind == "Label").Text);
         painter.ChangeColor(target.transform);

@@ -28,9 +28,8 @@ public class PathfindingTests : Play
     [InlineData("..S|.#K|...", 0, 0, 2, 2, "00 01 02 12 22")]
     // The start's own cell.
     [InlineData("...|...|...", 1, 1, 1, 1, "11")]
-    // An open end walled in: it is taken last at the unreached distance, and alone, so the
-    // callers' "length < 2" reads it as no way.
-    [InlineData(".#.|#..|...", 2, 2, 0, 0, "00")]
+    // An open end walled in: no way, empty.
+    [InlineData(".#.|#..|...", 2, 2, 0, 0, "")]
     // A walled end is never queued: empty.
     [InlineData("...|.#.|...", 0, 0, 1, 1, "")]
     public void FindPath(string map, int sx, int sy, int ex, int ey, string expected)
