@@ -262,7 +262,7 @@ namespace UnityEngine
         // As in Unity, a Transform is not destroyed: the call logs an error and removes nothing.
         internal static void Destroy(Object obj, float t)
         {
-            if (obj is Transform) Debug.LogError("Can't destroy the Transform of '" + obj.name + "': destroy its game object instead.");
+            if (obj is Transform) Console.Error.WriteLine("Can't destroy the Transform of '" + obj.name + "': destroy its game object instead.");
             else if (obj is not null) toDestroy.Add((obj, now + t));
         }
 
@@ -408,7 +408,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message?.ToString() ?? "Null");
-        public static void LogError(object message) => Console.Error.WriteLine(message?.ToString() ?? "Null");
     }
 }
 
