@@ -1,5 +1,5 @@
-// Jobs 6-16 of JOBS.md, the levels, played through the host with the mouse and keys; and the
-// job tests' player: host commands, waits on the game's state, and reads of the engine.
+// The levels, played through the host with the mouse and keys; and the host tests' player:
+// host commands, waits on the game's state, and reads of the engine.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,8 +7,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The job tests' base: a player on the example's host, and reads of what the game did.
-public abstract class Jobs : Play, IDisposable
+// The host tests' base: a player on the example's host, and reads of what the game did.
+public abstract class HostPlay : Play, IDisposable
 {
     protected static readonly List<string> Played = new();
     protected static readonly List<int> Loads = new();
@@ -103,7 +103,7 @@ public abstract class Jobs : Play, IDisposable
     }
 }
 
-public class JobsLevel : Jobs
+public class LevelTests : HostPlay
 {
     // The one object of that name at that spot in the cube (none or two throw).
     static Transform Tile(string name, float x, float y, float z) =>
@@ -124,7 +124,7 @@ public class JobsLevel : Jobs
     static string[] Slots => ((GameObject[])Get(Find<karma_score>("KarmaScore"), "karmaList")).Select(g => g.name).ToArray();
 
     [Fact]
-    public void J06_LevelStartPlacesTilesAndPlaysTheIntro()
+    public void LevelStartPlacesTilesAndPlaysTheIntro()
     {
         Level1();
         Speech();
@@ -168,7 +168,7 @@ public class JobsLevel : Jobs
     }
 
     [Fact]
-    public void J07_SpeechBubblesOnePerClickWithArrows()
+    public void SpeechBubblesOnePerClickWithArrows()
     {
         Level1();
         Assert.Equal(GameState.pre_speech, State);
@@ -199,7 +199,7 @@ public class JobsLevel : Jobs
     }
 
     [Fact]
-    public void J08_HoverShowsArrowsAndTrail()
+    public void HoverShowsArrowsAndTrail()
     {
         Level1();
         Speech();
@@ -228,7 +228,7 @@ public class JobsLevel : Jobs
     }
 
     [Fact]
-    public void J09_WalkAroundTreesAndCollectKarma()
+    public void WalkAroundTreesAndCollectKarma()
     {
         Level1();
         Speech();
@@ -252,7 +252,7 @@ public class JobsLevel : Jobs
     }
 
     [Fact]
-    public void J10_TurnRowsAndColumns()
+    public void TurnRowsAndColumns()
     {
         Level1();
         Speech();
@@ -290,7 +290,7 @@ public class JobsLevel : Jobs
     }
 
     [Fact]
-    public void J11_SoldierComesUpAndKillsTheMonk()
+    public void SoldierComesUpAndKillsTheMonk()
     {
         Level1();
         Speech();
@@ -321,7 +321,7 @@ public class JobsLevel : Jobs
     }
 
     [Fact]
-    public void J12_QuotaOpensThePortalAndTheFinishWins()
+    public void QuotaOpensThePortalAndTheFinishWins()
     {
         Level1();
         Speech();
@@ -357,7 +357,7 @@ public class JobsLevel : Jobs
     }
 
     [Fact]
-    public void J13_LastLevelPlaysOutroAndCreditsThenMenu()
+    public void LastLevelPlaysOutroAndCreditsThenMenu()
     {
         Level1();
         Speech();
@@ -393,7 +393,7 @@ public class JobsLevel : Jobs
     }
 
     [Fact]
-    public void J14_LevelBarRestartsTheCurrentLevel()
+    public void LevelBarRestartsTheCurrentLevel()
     {
         Level1();
         Speech();
@@ -414,7 +414,7 @@ public class JobsLevel : Jobs
     }
 
     [Fact]
-    public void J15_CheatKeys()
+    public void CheatKeys()
     {
         Level1();
         Loads.Clear();
@@ -436,7 +436,7 @@ public class JobsLevel : Jobs
     }
 
     [Fact]
-    public void J16_IdleMonkMeditatesAndSoldiersFidget()
+    public void IdleMonkMeditatesAndSoldiersFidget()
     {
         Level1();
         Speech();

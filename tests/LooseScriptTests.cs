@@ -1,4 +1,4 @@
-// Jobs 17 and 18 of JOBS.md: the scripts no scene holds, put on objects the way a scene would,
+// The scripts no scene holds, put on objects the way a scene would,
 // and the calls no script makes yet, made the way a script would.
 using System;
 using System.IO;
@@ -6,7 +6,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class JobsParts : Jobs
+public class LooseScriptTests : HostPlay
 {
     static AudioClip[] Clips(string name, int n) => Enumerable.Range(0, n).Select(i => new AudioClip(name + i, 1)).ToArray();
 
@@ -47,7 +47,7 @@ public class JobsParts : Jobs
     }
 
     [Fact]
-    public void J17_CreditsScreenReturnsToTheMenu()
+    public void CreditsScreenReturnsToTheMenu()
     {
         Start();
         Run("wait 0.1");
@@ -94,7 +94,7 @@ public class JobsParts : Jobs
     }
 
     [Fact]
-    public void J17_InGameMusicFadesInAndStops()
+    public void InGameMusicFadesInAndStops()
     {
         Empty();
         var go = new GameObject("music");
@@ -120,7 +120,7 @@ public class JobsParts : Jobs
     }
 
     [Fact]
-    public void J17_SoundscapeStartsFadesAndStopsItsElements()
+    public void SoundscapeStartsFadesAndStopsItsElements()
     {
         Empty();
         var wind = new GameObject("wind");
@@ -165,7 +165,7 @@ public class JobsParts : Jobs
     }
 
     [Fact]
-    public void J17_OldMonkSoundsAndFaces()
+    public void OldMonkSoundsAndFaces()
     {
         Empty();
         var go = new GameObject("old monk");
@@ -216,7 +216,7 @@ public class JobsParts : Jobs
     }
 
     [Fact]
-    public void J17_FrameRateMovesSpeedsColoursAndGlobals()
+    public void FrameRateMovesSpeedsColoursAndGlobals()
     {
         Empty();
         Add<performance_FPSCounter>(new GameObject("fps"));
@@ -246,7 +246,7 @@ public class JobsParts : Jobs
     }
 
     [Fact]
-    public void J17_SkyArrowsMarksAndOutroCube()
+    public void SkyArrowsMarksAndOutroCube()
     {
         Empty();
         Camera.main.transform.rotation = Quaternion.Euler(20, 30, 0);
@@ -295,7 +295,7 @@ public class JobsParts : Jobs
     }
 
     [Fact]
-    public void J18_TurnHistoryAndLoseLevel()
+    public void TurnHistoryAndLoseLevel()
     {
         Level1();
         Speech();
@@ -313,7 +313,7 @@ public class JobsParts : Jobs
     }
 
     [Fact]
-    public void J18_PathColoursHiddenCubesLanguagesAndClickerHelpers()
+    public void PathColoursHiddenCubesLanguagesAndClickerHelpers()
     {
         Level1();
         Speech();

@@ -1,16 +1,16 @@
-// Jobs 1-5 of JOBS.md, the main menu, played through the host with the mouse.
+// The main menu, played through the host with the mouse.
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class JobsMenu : Jobs
+public class MenuTests : HostPlay
 {
     static audio_PersistentSounds Sounds => Find<audio_PersistentSounds>("audio_PersistentSounds");
     static gui_store Store => Find<gui_store>("Settings");
     static object Menu => Get(Find<gui_mainmenu>("GUI"), "menu");
 
     [Fact]
-    public void J01_MenuDrawsAndIntroLoops()
+    public void MenuDrawsAndIntroLoops()
     {
         Start();
         Run("wait 1");
@@ -37,7 +37,7 @@ public class JobsMenu : Jobs
     }
 
     [Fact]
-    public void J02_OptionsToggleSettingsAndSounds()
+    public void OptionsToggleSettingsAndSounds()
     {
         Start();
         Run("wait 0.5", "click 512 500", "wait 1");
@@ -80,7 +80,7 @@ public class JobsMenu : Jobs
     }
 
     [Fact]
-    public void J03_FlagSwitchesEveryButtonToItsLanguage()
+    public void FlagSwitchesEveryButtonToItsLanguage()
     {
         Start();
         Run("wait 0.5", "click 992 748", "wait 0.1");
@@ -96,7 +96,7 @@ public class JobsMenu : Jobs
     }
 
     [Fact]
-    public void J04_CreditsScrollAndFadeBack()
+    public void CreditsScrollAndFadeBack()
     {
         Start();
         Run("wait 0.5", "click 512 434", "wait 1");
@@ -121,7 +121,7 @@ public class JobsMenu : Jobs
     static Rect Credits() => GUI.Calls.Single(c => c.Kind == "Label" && c.Text == "credits").Rect;
 
     [Fact]
-    public void J05_StartFadesOutAndLoadsLevel1()
+    public void StartFadesOutAndLoadsLevel1()
     {
         Start();
         Run("wait 0.5", "click 512 566", "wait 1.5");
