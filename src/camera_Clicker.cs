@@ -197,11 +197,11 @@ public class camera_Clicker : MonoBehaviour
         {
             if (RuntimeServices.EqualityOperator(RuntimeServices.GetProperty(o, "name"), "skn_gate"))
             {
-                RuntimeServices.SetProperty((System.Object)RuntimeServices.GetProperty(o, "renderer"), "enabled", false);
+                RuntimeServices.SetProperty(RuntimeServices.GetProperty(o, "renderer"), "enabled", false);
             }
             else if (RuntimeServices.EqualityOperator(RuntimeServices.GetProperty(o, "name"), "Particles_gate_explosion_right"))
             {
-                RuntimeServices.SetProperty((System.Object)RuntimeServices.GetProperty(o, "particleEmitter"), "emit", false);
+                RuntimeServices.SetProperty(RuntimeServices.GetProperty(o, "particleEmitter"), "emit", false);
             }
         }
 
@@ -453,7 +453,7 @@ public class camera_Clicker : MonoBehaviour
                     {
                         if (RuntimeServices.ToBool(RuntimeServices.GetProperty(o2, "renderer")))
                         {
-                            RuntimeServices.SetProperty((System.Object)RuntimeServices.GetProperty(o2, "renderer"), "enabled", false);
+                            RuntimeServices.SetProperty(RuntimeServices.GetProperty(o2, "renderer"), "enabled", false);
                         }
                     }
                 }
@@ -472,7 +472,7 @@ public class camera_Clicker : MonoBehaviour
             foreach (System.Object o in ((IEnumerable)(objectsInOpeningPortal)))
                 if (RuntimeServices.EqualityOperator(RuntimeServices.GetProperty(o, "name"), "Particles_gate_explosion_right"))
                 {
-                    RuntimeServices.SetProperty((System.Object)RuntimeServices.GetProperty(o, "particleEmitter"), "emit", false);
+                    RuntimeServices.SetProperty(RuntimeServices.GetProperty(o, "particleEmitter"), "emit", false);
                 }
         }
         else if (Time.timeSinceLevelLoad - timeAtFadeout > 3)
@@ -505,7 +505,7 @@ public class camera_Clicker : MonoBehaviour
                         {
                             if (RuntimeServices.ToBool(RuntimeServices.GetProperty(o2, "renderer")))
                             {
-                                RuntimeServices.SetProperty((System.Object)RuntimeServices.GetProperty(o2, "renderer"), "enabled", true);
+                                RuntimeServices.SetProperty(RuntimeServices.GetProperty(o2, "renderer"), "enabled", true);
                             }
                         }
                     }
@@ -519,7 +519,7 @@ public class camera_Clicker : MonoBehaviour
                     {
                         if (RuntimeServices.EqualityOperator(RuntimeServices.GetProperty(o, "name"), "Particles_gate_explosion_right"))
                         {
-                            RuntimeServices.SetProperty((System.Object)RuntimeServices.GetProperty(o, "particleEmitter"), "emit", true);
+                            RuntimeServices.SetProperty(RuntimeServices.GetProperty(o, "particleEmitter"), "emit", true);
                         }
                     }
                     firstOpeningPortalExplosion = true;
@@ -573,7 +573,7 @@ public class camera_Clicker : MonoBehaviour
             }
             else if (RuntimeServices.ToBool(RuntimeServices.GetProperty(particle, "light")))
             {
-                RuntimeServices.SetProperty((System.Object)RuntimeServices.GetProperty(particle, "light"), "enabled", false);
+                RuntimeServices.SetProperty(RuntimeServices.GetProperty(particle, "light"), "enabled", false);
             }
             else
             {
@@ -632,7 +632,6 @@ public class camera_Clicker : MonoBehaviour
             if (!RuntimeServices.EqualityOperator(part, winningPortalLight)) UnityRuntimeServices.Invoke(part, "Destroy", new System.Object[] { RuntimeServices.GetProperty(part, "gameObject") }, typeof(MonoBehaviour));
         }
 
-        bool done = true;
         playerCharacter.animation.CrossFade("meditation idle");
 
 
@@ -642,7 +641,7 @@ public class camera_Clicker : MonoBehaviour
         {
             if (RuntimeServices.EqualityOperator(RuntimeServices.GetProperty(o, "name"), "particles_buddha_levitater"))
             {
-                RuntimeServices.SetProperty((System.Object)RuntimeServices.GetProperty(o, "particleEmitter"), "emit", (done = true));
+                RuntimeServices.SetProperty(RuntimeServices.GetProperty(o, "particleEmitter"), "emit", true);
             }
         }
 
@@ -678,18 +677,18 @@ public class camera_Clicker : MonoBehaviour
         // The level cube is replaced by the outro cube, whose tiles must be generated here as in
         // Start.
         UnityEngine.Object.Destroy(cube_root.gameObject);
-        System.Object obj = MonoBehaviour.Instantiate(outroSeq.outroCubePrefab, new Vector3(0, 0, 0), Quaternion.identity);
-        System.Object cubeDefinition = UnityRuntimeServices.Invoke(obj, "GetComponent", new System.Object[] { typeof(tiles_cubeDefinitions) }, typeof(MonoBehaviour));
+        System.Object outroCube = MonoBehaviour.Instantiate(outroSeq.outroCubePrefab, new Vector3(0, 0, 0), Quaternion.identity);
+        System.Object cubeDefinition = UnityRuntimeServices.Invoke(outroCube, "GetComponent", new System.Object[] { typeof(tiles_cubeDefinitions) }, typeof(MonoBehaviour));
         UnityRuntimeServices.Invoke(cubeDefinition, "GenerateTiles", new object[0], typeof(MonoBehaviour));
 
-        System.Object obj5 = MonoBehaviour.Instantiate(outroSeq.buddhaParticleAppearance);
-        particles = UnityRuntimeServices.Invoke(RuntimeServices.GetProperty(obj5, "gameObject"), "GetComponentsInChildren", new System.Object[] { typeof(Transform) }, typeof(MonoBehaviour));
+        System.Object appearance = MonoBehaviour.Instantiate(outroSeq.buddhaParticleAppearance);
+        particles = UnityRuntimeServices.Invoke(RuntimeServices.GetProperty(appearance, "gameObject"), "GetComponentsInChildren", new System.Object[] { typeof(Transform) }, typeof(MonoBehaviour));
 
         foreach (System.Object o in ((IEnumerable)(playerCharacter.GetComponentsInChildren(typeof(Transform)))))
         {
             if (RuntimeServices.EqualityOperator(RuntimeServices.GetProperty(o, "name"), "particles_buddha_levitater"))
             {
-                RuntimeServices.SetProperty((System.Object)RuntimeServices.GetProperty(o, "particleEmitter"), "emit", false);
+                RuntimeServices.SetProperty(RuntimeServices.GetProperty(o, "particleEmitter"), "emit", false);
             }
         }
 
@@ -715,19 +714,19 @@ public class camera_Clicker : MonoBehaviour
             playerCharacter.animation.CrossFade("idle");
         }
 
-        System.Object obj6 = MonoBehaviour.Instantiate(outroSeq.buddhaParticleBackground, new Vector3(0, 0, 0), Quaternion.identity);
+        MonoBehaviour.Instantiate(outroSeq.buddhaParticleBackground, new Vector3(0, 0, 0), Quaternion.identity);
         // The buddha is given 3.1 seconds before the soldiers spawn.
         yield return new WaitForSeconds(3.1f);
 
         //Spawn soldiers
         System.Object loadSoldiers = MonoBehaviour.Instantiate(outroSeq.soldiersPrefab, new Vector3(1.560356f, 2.5f, 1.032204f), Quaternion.identity);
-        RuntimeServices.SetProperty((System.Object)RuntimeServices.GetProperty(loadSoldiers, "transform"), "eulerAngles", new Vector3(0, 163.9897f, 0));
+        RuntimeServices.SetProperty(RuntimeServices.GetProperty(loadSoldiers, "transform"), "eulerAngles", new Vector3(0, 163.9897f, 0));
         RuntimeServices.SetProperty(RuntimeServices.GetSlice(loadSoldiers, "animation", new object[] { "idle" }), "wrapMode", WrapMode.Loop);
         RuntimeServices.SetProperty(RuntimeServices.GetSlice(loadSoldiers, "animation", new object[] { "Take 001" }), "wrapMode", WrapMode.Once);
         UnityRuntimeServices.Invoke(RuntimeServices.GetProperty(loadSoldiers, "animation"), "Stop", new System.Object[0], typeof(MonoBehaviour));
 
         System.Object loadSoldiers2 = MonoBehaviour.Instantiate(outroSeq.soldiersPrefab, new Vector3(0.2328507f, 2.5f, 0.3242326f), Quaternion.identity);
-        RuntimeServices.SetProperty((System.Object)RuntimeServices.GetProperty(loadSoldiers2, "transform"), "eulerAngles", new Vector3(0, 123.1717f, 0));
+        RuntimeServices.SetProperty(RuntimeServices.GetProperty(loadSoldiers2, "transform"), "eulerAngles", new Vector3(0, 123.1717f, 0));
         RuntimeServices.SetProperty(RuntimeServices.GetSlice(loadSoldiers2, "animation", new object[] { "idle" }), "wrapMode", WrapMode.Loop);
         RuntimeServices.SetProperty(RuntimeServices.GetSlice(loadSoldiers2, "animation", new object[] { "Take 001" }), "wrapMode", WrapMode.Once);
         UnityRuntimeServices.Invoke(RuntimeServices.GetProperty(loadSoldiers2, "animation"), "Stop", new System.Object[0], typeof(MonoBehaviour));
@@ -796,7 +795,7 @@ public class camera_Clicker : MonoBehaviour
         soldierOutroScript2.StopShooting();
 
         //Spawn falling stones
-        System.Object obj2 = MonoBehaviour.Instantiate(outroSeq.buddhaParticleCelebration, new Vector3(0, 0, 0), Quaternion.identity);
+        MonoBehaviour.Instantiate(outroSeq.buddhaParticleCelebration, new Vector3(0, 0, 0), Quaternion.identity);
         yield return new WaitForSeconds(7);
 
         script_persistentSounds.PlayCreditsTheme();
@@ -914,7 +913,6 @@ public class camera_Clicker : MonoBehaviour
     public void DoKeyboard()
     {
         string inputS = string.Empty;
-        string monologue = "Hej ! - ";
         Event curEvent = Event.current;
         if (curEvent.type == EventType.KeyDown)
         {
@@ -1249,7 +1247,7 @@ public class camera_Clicker : MonoBehaviour
         {
             if (RuntimeServices.ToBool(RuntimeServices.GetProperty(RuntimeServices.GetProperty(o, "gameObject"), "renderer")))
             {
-                RuntimeServices.SetProperty((System.Object)RuntimeServices.GetProperty(RuntimeServices.GetProperty(o, "gameObject"), "renderer"), "enabled", renderingState);
+                RuntimeServices.SetProperty(RuntimeServices.GetProperty(RuntimeServices.GetProperty(o, "gameObject"), "renderer"), "enabled", renderingState);
             }
         }
     }
@@ -1427,7 +1425,7 @@ public class camera_Clicker : MonoBehaviour
             {
                 if (RuntimeServices.ToBool(RuntimeServices.GetProperty(RuntimeServices.GetProperty(o, "gameObject"), "renderer")))
                 {
-                    RuntimeServices.SetProperty((System.Object)RuntimeServices.GetProperty(RuntimeServices.GetProperty(o, "gameObject"), "renderer"), "enabled", true);
+                    RuntimeServices.SetProperty(RuntimeServices.GetProperty(RuntimeServices.GetProperty(o, "gameObject"), "renderer"), "enabled", true);
                 }
             }
         }
@@ -1453,28 +1451,25 @@ public class camera_Clicker : MonoBehaviour
         if (ray_hit)
         {
 
-            int temp = Convert.ToInt32(Mathf.Round(hit.transform.position.x));
-            int y_pos = Convert.ToInt32(Mathf.Round(hit.transform.position.y));
-            int mouse_moved = Convert.ToInt32(Mathf.Round(hit.transform.position.z));
+            int mouse_x = Convert.ToInt32(Mathf.Round(hit.transform.position.x));
+            int mouse_y = Convert.ToInt32(Mathf.Round(hit.transform.position.z));
             // A hit on the front face (normal z = -1) targets a row and a hit on the right face
             // (normal x = 1) targets a column. The row or column the monk stands on gets the
             // no-rotate cursor.
-            if (hitNormal.z == -1) if (temp != player_x) { if (RuntimeServices.ToBool(RuntimeServices.Invoke(mouseCursor, "SetCursor", new System.Object[] { CursorTypes.RotateRow, temp }))) ClearMouseTrail(); }
-                    else if (RuntimeServices.ToBool(RuntimeServices.Invoke(mouseCursor, "SetCursor", new System.Object[] { CursorTypes.NoRotateRow, temp }))) ClearMouseTrail();
-            if (hitNormal.x == 1) if (mouse_moved != player_y) { if (RuntimeServices.ToBool(RuntimeServices.Invoke(mouseCursor, "SetCursor", new System.Object[] { CursorTypes.RotateCol, mouse_moved }))) ClearMouseTrail(); }
-                    else if (RuntimeServices.ToBool(RuntimeServices.Invoke(mouseCursor, "SetCursor", new System.Object[] { CursorTypes.NoRotateCol, mouse_moved }))) ClearMouseTrail();
+            if (hitNormal.z == -1) if (mouse_x != player_x) { if (RuntimeServices.ToBool(RuntimeServices.Invoke(mouseCursor, "SetCursor", new System.Object[] { CursorTypes.RotateRow, mouse_x }))) ClearMouseTrail(); }
+                    else if (RuntimeServices.ToBool(RuntimeServices.Invoke(mouseCursor, "SetCursor", new System.Object[] { CursorTypes.NoRotateRow, mouse_x }))) ClearMouseTrail();
+            if (hitNormal.x == 1) if (mouse_y != player_y) { if (RuntimeServices.ToBool(RuntimeServices.Invoke(mouseCursor, "SetCursor", new System.Object[] { CursorTypes.RotateCol, mouse_y }))) ClearMouseTrail(); }
+                    else if (RuntimeServices.ToBool(RuntimeServices.Invoke(mouseCursor, "SetCursor", new System.Object[] { CursorTypes.NoRotateCol, mouse_y }))) ClearMouseTrail();
             // The top-face cursor index is x + gridLength * z. For example, with a length of 4,
             // cell (2,1) gives 6. The trail is only rebuilt when SetCursor reports a change.
-            if (hitNormal.y == 1) if (RuntimeServices.ToBool(RuntimeServices.Invoke(mouseCursor, "SetCursor", new System.Object[] { CursorTypes.Passable, temp + (topGrid.length * mouse_moved) })))
+            if (hitNormal.y == 1) if (RuntimeServices.ToBool(RuntimeServices.Invoke(mouseCursor, "SetCursor", new System.Object[] { CursorTypes.Passable, mouse_x + (topGrid.length * mouse_y) })))
                     {
                         ClearMouseTrail();
-                        CursorTypes mouseCursorStatus = CursorTypes.Passable;
-                        this.UpdateMouseTrail((int)temp, (int)mouse_moved);
+                        this.UpdateMouseTrail(mouse_x, mouse_y);
                     }
         }
         else
         {
-            CursorTypes mouseCursorStatus = CursorTypes.Passable;
             if (RuntimeServices.ToBool(RuntimeServices.Invoke(mouseCursor, "SetCursor", new System.Object[] { CursorTypes.Passable }))) ClearMouseTrail();
         }
     }
@@ -1506,30 +1501,29 @@ public class camera_Clicker : MonoBehaviour
             ClearMouseTrail();
             if (ray_hit)
             {
-                int mouse_moved = Convert.ToInt32(Mathf.Round(hit.transform.position.x));
-                int y_pos = Convert.ToInt32(Mathf.Round(hit.transform.position.y));
-                int temp = Convert.ToInt32(Mathf.Round(hit.transform.position.z));
+                int mouse_x = Convert.ToInt32(Mathf.Round(hit.transform.position.x));
+                int mouse_y = Convert.ToInt32(Mathf.Round(hit.transform.position.z));
 
                 if (hitNormal.z == -1)
                 {
                     // The row the monk stands on cannot be turned; clicking it plays an alert
                     // instead.
-                    if (mouse_moved != player_x) //is the player on the row we want to move?
+                    if (mouse_x != player_x) //is the player on the row we want to move?
                     {
                         script_combine.DoUnCombine();
-                        UnityRuntimeServices.Invoke(mouseCursor, "SetCursor", new System.Object[] { CursorTypes.Passable, mouse_moved }, typeof(MonoBehaviour));
+                        UnityRuntimeServices.Invoke(mouseCursor, "SetCursor", new System.Object[] { CursorTypes.Passable, mouse_x }, typeof(MonoBehaviour));
                         PreRotating();
                         script_soundRowTurn.StartCoroutine_Auto(script_soundRowTurn.rotateSound());
                         state = GameState.rotating;
-                        script_transformations_rotate.GroupRow(mouse_moved, false);
+                        script_transformations_rotate.GroupRow(mouse_x, false);
                         script_transformations_rotate.DoHangingAnimation();
-                        script_gameevents.AddSideTurn(mouse_moved);
+                        script_gameevents.AddSideTurn(mouse_x);
                         script_transformations_rotate.DoTreesTurning();
                         script_transformations_rotate.DoSoldiersTurningAnimation();
                         // The inner ground plane sits half a unit before the turned row and is
                         // centred on the cube. For example, with a length of 4 the centre is 1.5.
                         // Row 0 gets no plane.
-                        if (mouse_moved != 0)
+                        if (mouse_x != 0)
                         {
                             //Create groundInside
                             groundInside = (GameObject)MonoBehaviour.Instantiate(script_transformations_rotate.groundInsidePrefab, hit.transform.position, Quaternion.identity);
@@ -1543,21 +1537,21 @@ public class camera_Clicker : MonoBehaviour
                 }
 
                 if (hitNormal.x == 1)
-                if (temp != player_y) //is the player on the row we want to move?
+                if (mouse_y != player_y) //is the player on the row we want to move?
                 {
                     script_combine.DoUnCombine();
                     UnityRuntimeServices.Invoke(mouseCursor, "SetCursor", new System.Object[] { CursorTypes.Passable }, typeof(MonoBehaviour));
                     PreRotating();
                     script_soundRowTurn.StartCoroutine_Auto(script_soundRowTurn.rotateSound());
                     state = GameState.rotating;
-                    script_transformations_rotate.GroupColumn(temp, false);
+                    script_transformations_rotate.GroupColumn(mouse_y, false);
                     script_transformations_rotate.DoHangingAnimation();
                     // Side-turn ids use 0 to n-1 for rows and n to 2n-1 for columns.
-                    script_gameevents.AddSideTurn(topGrid.length + temp);
+                    script_gameevents.AddSideTurn(topGrid.length + mouse_y);
                     script_transformations_rotate.DoTreesTurning();
                     script_transformations_rotate.DoSoldiersTurningAnimation();
                     //Create groundInside
-                    if(temp != topGrid.length - 1)
+                    if(mouse_y != topGrid.length - 1)
                     {
                         groundInside = (GameObject)MonoBehaviour.Instantiate(script_transformations_rotate.groundInsidePrefab, hit.transform.position, Quaternion.identity);
                         groundInside.transform.localEulerAngles = new Vector3(0, 0, 0); //Rotate plane vertically from the horizantal plane
@@ -1582,7 +1576,7 @@ public class camera_Clicker : MonoBehaviour
                         if (player_path.length > 1) state = GameState.start_moving;
                     }
 
-                    if (temp == player_y && mouse_moved == player_x)
+                    if (mouse_y == player_y && mouse_x == player_x)
                     UnityRuntimeServices.Invoke(monkSoundScript, "ClickMonk", new System.Object[0], typeof(MonoBehaviour));
                 }
 
