@@ -13,8 +13,7 @@ public class character_movement : MonoBehaviour
     	
 	public character_movement()
 	{
-		float tempVar = 0.15f;
-		crossfadeOffset = tempVar;
+		crossfadeOffset = 0.15f;
 		script_karmakubes = null;
 		script_karmascore = null;
 	}
@@ -22,8 +21,8 @@ public class character_movement : MonoBehaviour
 	public void Start()
 	{
 		script_karmakubes = (tiles_karmekubes) gameObject.GetComponent(typeof(tiles_karmekubes));
-		GameObject tempVar = GameObject.Find("KarmaScore");
-		if ((bool) tempVar) script_karmascore = (karma_score) tempVar.GetComponent(typeof(karma_score));
+		GameObject karmaScoreObject = GameObject.Find("KarmaScore");
+		if ((bool) karmaScoreObject) script_karmascore = (karma_score) karmaScoreObject.GetComponent(typeof(karma_score));
 	}
 	
 	/// <summary>
