@@ -149,9 +149,9 @@ public class audio_Monk : MonoBehaviour
 	{
 		foreach (object component in gameObject.GetComponents(typeof(AudioSource)))
 		{
-			AudioSource val = component as AudioSource;
-			val.playOnAwake = false;
-			val.rolloffFactor = rolloff;
+			AudioSource audioSource = component as AudioSource;
+			audioSource.playOnAwake = false;
+			audioSource.rolloffFactor = rolloff;
 		}
 	}
 
@@ -169,13 +169,13 @@ public class audio_Monk : MonoBehaviour
 			if (sound_on && !alerting)
 			{
 				alerting = true;
-				AudioSource val = gameObject.AddComponent(typeof(AudioSource)) as AudioSource;
-				val.rolloffFactor = rolloff;
-				val.clip = dontRotateSound;
-				val.volume = dontrotatevolume * monkMasterVolume;
-				val.Play();
-				yield return new WaitForSeconds(val.clip.length);
-				UnityEngine.Object.Destroy(val);
+				AudioSource audioSource = gameObject.AddComponent(typeof(AudioSource)) as AudioSource;
+				audioSource.rolloffFactor = rolloff;
+				audioSource.clip = dontRotateSound;
+				audioSource.volume = dontrotatevolume * monkMasterVolume;
+				audioSource.Play();
+				yield return new WaitForSeconds(audioSource.clip.length);
+				UnityEngine.Object.Destroy(audioSource);
 				alerting = false;
 			}
 			yield return null;

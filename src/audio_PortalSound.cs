@@ -26,7 +26,7 @@ public class audio_PortalSound : MonoBehaviour
 	public void GetSettings()
 	{
 		GameObject gameObject = GameObject.Find("Settings");
-		script_settings = (gui_store)RuntimeServices.Coerce((!gameObject) ? ((object)null) : gameObject.GetComponent(typeof(gui_store)), typeof(gui_store));
+		script_settings = (gui_store)RuntimeServices.Coerce((!gameObject) ? null : gameObject.GetComponent(typeof(gui_store)), typeof(gui_store));
 		// With no "Settings" object or no gui_store on it, sound and music default to on.
 		sound_on = (!script_settings || script_settings.sound_on);
 		music_on = (!script_settings || script_settings.music_on);
