@@ -97,21 +97,20 @@ public class gui_level : MonoBehaviour
 
 	public virtual void Start()
 	{
-		gui_level gui_level = this;
 		GameObject gameObject = GameObject.Find("Settings");
 		if ((bool)gameObject)
 		{
 			script_settings = (gui_store)gameObject.GetComponent(typeof(gui_store));
 			script_localization = (localization_reader)gameObject.GetComponent(typeof(localization_reader));
-			restart_big = gui_level.LoadGUIStyle((string)RuntimeServices.Coerce(script_localization.GetIcon("restart_big_normal"), typeof(string)), (string)RuntimeServices.Coerce(script_localization.GetIcon("restart_big_hover"), typeof(string)));
+			restart_big = LoadGUIStyle((string)RuntimeServices.Coerce(script_localization.GetIcon("restart_big_normal"), typeof(string)), (string)RuntimeServices.Coerce(script_localization.GetIcon("restart_big_hover"), typeof(string)));
 			// Scene 0 has no icon, so slot i holds scene i+1; with 5 scenes there are 4 icons.
 			cube_icons = new GUIStyle[checked(Application.levelCount - 1)];
 			inactive_icons = new GUIStyle[cube_icons.Length];
 			for (int level = 1; level < Application.levelCount; level = checked(level + 1))
 			{
 				object cube = script_localization.GetCube(checked(level - 1));
-				GUIStyle activeStyle = gui_level.LoadGUIStyle((string)RuntimeServices.Coerce(RuntimeServices.GetSlice(cube, string.Empty, new object[] { "active" }), typeof(string)), (string)RuntimeServices.Coerce(RuntimeServices.GetSlice(cube, string.Empty, new object[] { "hover" }), typeof(string)));
-				GUIStyle inactiveStyle = gui_level.LoadGUIStyle((string)RuntimeServices.Coerce(RuntimeServices.GetSlice(cube, string.Empty, new object[] { "inactive" }), typeof(string)), string.Empty);
+				GUIStyle activeStyle = LoadGUIStyle((string)RuntimeServices.Coerce(RuntimeServices.GetSlice(cube, string.Empty, new object[] { "active" }), typeof(string)), (string)RuntimeServices.Coerce(RuntimeServices.GetSlice(cube, string.Empty, new object[] { "hover" }), typeof(string)));
+				GUIStyle inactiveStyle = LoadGUIStyle((string)RuntimeServices.Coerce(RuntimeServices.GetSlice(cube, string.Empty, new object[] { "inactive" }), typeof(string)), string.Empty);
 				// Only the loaded level gets the active style with hover; all other levels show
 				// the inactive look.
 				if (level == Application.loadedLevel)
@@ -150,7 +149,6 @@ public class gui_level : MonoBehaviour
 
 	public virtual void LevelHUD()
 	{
-		gui_level gui_level = this;
 		if (!(cube_icons == null))
 		{
 			for (int level = 1; level < Application.levelCount; level = checked(level + 1))
@@ -159,7 +157,7 @@ public class gui_level : MonoBehaviour
 				if (level == Application.loadedLevel)
 				{
 					// Icons are 60 pixels apart, so level 3 sits at x=120 and its arrow at x=150.
-					if (GUI.Button(gui_level.GetHUDRect(style, checked((float)(level * 60 - 60))), string.Empty, style))
+					if (GUI.Button(GetHUDRect(style, checked((float)(level * 60 - 60))), string.Empty, style))
 					{
 						// The flag is set before reloading so the new scene can tell a restart
 						// from a fresh entry.
@@ -173,27 +171,26 @@ public class gui_level : MonoBehaviour
 				}
 				else
 				{
-					GUI.Box(gui_level.GetHUDRect(style, checked((float)(level * 60 - 60))), string.Empty, style);
+					GUI.Box(GetHUDRect(style, checked((float)(level * 60 - 60))), string.Empty, style);
 				}
-				GUI.Box(gui_level.GetHUDRect(arrowIcon, checked((float)(level * 60 - 30))), string.Empty, arrowIcon);
+				GUI.Box(GetHUDRect(arrowIcon, checked((float)(level * 60 - 30))), string.Empty, arrowIcon);
 			}
 			// The final slot after the last level, at levelCount*60-60, holds the inactive buddha.
-			GUI.Box(gui_level.GetHUDRect(buddhaInactive, checked((float)(Application.levelCount * 60 - 60))), string.Empty, buddhaInactive);
+			GUI.Box(GetHUDRect(buddhaInactive, checked((float)(Application.levelCount * 60 - 60))), string.Empty, buddhaInactive);
 		}
 	}
 
 	public virtual void GameFinishedHUD()
 	{
-		gui_level gui_level = this;
 		if (!(cube_icons == null))
 		{
 			for (int level = 1; level < Application.levelCount; level = checked(level + 1))
 			{
 				GUIStyle style = inactive_icons[RuntimeServices.NormalizeArrayIndex(inactive_icons, checked(level - 1))];
-				GUI.Button(gui_level.GetHUDRect(style, checked((float)(level * 60 - 60))), string.Empty, style);
-				GUI.Box(gui_level.GetHUDRect(arrowIcon, checked((float)(level * 60 - 30))), string.Empty, arrowIcon);
+				GUI.Button(GetHUDRect(style, checked((float)(level * 60 - 60))), string.Empty, style);
+				GUI.Box(GetHUDRect(arrowIcon, checked((float)(level * 60 - 30))), string.Empty, arrowIcon);
 			}
-			GUI.Box(gui_level.GetHUDRect(buddhaActive, checked((float)(Application.levelCount * 60 - 60))), string.Empty, buddhaActive);
+			GUI.Box(GetHUDRect(buddhaActive, checked((float)(Application.levelCount * 60 - 60))), string.Empty, buddhaActive);
 		}
 	}
 
@@ -203,10 +200,9 @@ public class gui_level : MonoBehaviour
 	/// </summary>
 	public virtual bool ShowCredits()
 	{
-		gui_level gui_level = this;
 		if (!credits_fadingIn)
 		{
-			credits_fadedOut = gui_level.FadeOut(true);
+			credits_fadedOut = FadeOut(true);
 		}
 		// The guard keeps the scroll to one step per frame even when OnGUI runs several times per
 		// frame.
@@ -230,7 +226,7 @@ public class gui_level : MonoBehaviour
 			credits_done = (float)credits_rect.y < (float)((float)creditsTexture.height * -1f);
 		}
 		credits_fadingIn = (credits_clicked || credits_done) && credits_fadedOut;
-		if (credits_fadingIn && gui_level.FadeIn(true))
+		if (credits_fadingIn && FadeIn(true))
 		{
 			credits_rect.y = Screen.height;
 			credits_clicked = false;
@@ -248,22 +244,21 @@ public class gui_level : MonoBehaviour
 	/// </summary>
 	public virtual bool ShowEndCredits()
 	{
-		gui_level gui_level = this;
 		switch (credits_state)
 		{
 		case 0:
-			gui_level.ResetValues();
+			ResetValues();
 			credits_state = checked(credits_state + 1);
 			break;
 		case 1:
-			if (gui_level.FadeOut(true))
+			if (FadeOut(true))
 			{
 				credits_state = checked(credits_state + 1);
 			}
 			break;
 		case 2:
 			// Called again each frame so the full-screen box is drawn under the credits.
-			gui_level.FadeOut(true);
+			FadeOut(true);
 			if (!(Time.time == last_time))
 			{
 				credits_rect.y -= 100f * Time.smoothDeltaTime;
@@ -276,7 +271,7 @@ public class gui_level : MonoBehaviour
 			GUI.Label(credits_rect, creditsTexture);
 			break;
 		case 3:
-			if (gui_level.FadeIn(true))
+			if (FadeIn(true))
 			{
 				credits_state = checked(credits_state + 1);
 				// Reset so state 4 fades out from zero.
@@ -284,7 +279,7 @@ public class gui_level : MonoBehaviour
 			}
 			break;
 		case 4:
-			if (gui_level.FadeOut(false))
+			if (FadeOut(false))
 			{
 				return true;
 			}
@@ -295,8 +290,7 @@ public class gui_level : MonoBehaviour
 
 	private Rect GetHUDRect(GUIStyle style, float x)
 	{
-		gui_level gui_level = this;
-		return gui_level.GetHUDRect(style.normal.background, x);
+		return GetHUDRect(style.normal.background, x);
 	}
 
 	private Rect GetHUDRect(Texture2D image, float x)
@@ -306,8 +300,7 @@ public class gui_level : MonoBehaviour
 
 	public virtual bool FadeOutRestart()
 	{
-		gui_level gui_level = this;
-		if (gui_level.FadeOut(true))
+		if (FadeOut(true))
 		{
 			if (restart_big == null)
 			{
@@ -357,14 +350,13 @@ public class gui_level : MonoBehaviour
 
 	public virtual bool FadeOut(bool restart)
 	{
-		gui_level gui_level = this;
 		if (restart)
 		{
 			// With restart set the box is drawn with no texture, so only the GUI box background
 			// shows.
-			return gui_level.FadeOut((Texture2D)null);
+			return FadeOut((Texture2D)null);
 		}
-		return gui_level.FadeOut(fadeOutTexture);
+		return FadeOut(fadeOutTexture);
 	}
 
 	public virtual bool FadeIn(Texture2D texture)
@@ -390,12 +382,11 @@ public class gui_level : MonoBehaviour
 
 	public virtual bool FadeIn(bool restart)
 	{
-		gui_level gui_level = this;
 		if (restart)
 		{
-			return gui_level.FadeIn((Texture2D)null);
+			return FadeIn((Texture2D)null);
 		}
-		return gui_level.FadeIn(fadeOutTexture);
+		return FadeIn(fadeOutTexture);
 	}
 
 	/// <summary>
