@@ -86,7 +86,6 @@ public class gui_mainmenu : MonoBehaviour
 
 	public void Start()
 	{
-		gui_mainmenu gui_mainmenu = this;
 
 		// Reuses the sound object that survives scene loads, so coming back to the menu never
 		// creates a second one.
@@ -118,7 +117,7 @@ public class gui_mainmenu : MonoBehaviour
 
 		// Must run after localization is found, since every button and flag style is loaded
 		// through it.
-		gui_mainmenu.SetGUIItems();
+		SetGUIItems();
 
 		script_persistentSounds.PlayIntroTheme();
 
@@ -161,14 +160,13 @@ public class gui_mainmenu : MonoBehaviour
 
 	public void OnGUI()
 	{
-		gui_mainmenu gui_mainmenu = this;
 
 		Action<float> showMainMenu = ShowMainMenu;
 
 		Action<float> showOptionsMenu = ShowOptionsMenu;
 
 		// Flags are hidden only on the credits page, but the title is always drawn.
-		gui_mainmenu.ShowBackground( menu != MenuItems.credits );
+		ShowBackground( menu != MenuItems.credits );
 		switch ( menu)
 		{
 		case MenuItems.intro:
@@ -235,7 +233,7 @@ public class gui_mainmenu : MonoBehaviour
 
 			// FadeOut returns false until it is fully white, so the scene loads only after the
 			// white-out ends.
-			if ( gui_mainmenu.FadeOut() )
+			if ( FadeOut() )
 			{
 				script_persistentSounds.StartCoroutine_Auto( script_persistentSounds.StopIntroTheme() );
 
@@ -260,29 +258,28 @@ public class gui_mainmenu : MonoBehaviour
 
 	public void SetGUIItems()
 	{
-		gui_mainmenu gui_mainmenu = this;
 
 		// Called again on each language change, so every button texture is reloaded for the new
 		// language.
-		start = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "start_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "start_hover" ), typeof( string ) ) );
+		start = LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "start_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "start_hover" ), typeof( string ) ) );
 
-		options = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "settings_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "settings_hover" ), typeof( string ) ) );
+		options = LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "settings_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "settings_hover" ), typeof( string ) ) );
 
-		credits = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "credits_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "credits_hover" ), typeof( string ) ) );
+		credits = LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "credits_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "credits_hover" ), typeof( string ) ) );
 
-		sound_on = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "sound_on_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "sound_on_hover" ), typeof( string ) ) );
+		sound_on = LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "sound_on_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "sound_on_hover" ), typeof( string ) ) );
 
-		sound_off = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "sound_off_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "sound_off_hover" ), typeof( string ) ) );
+		sound_off = LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "sound_off_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "sound_off_hover" ), typeof( string ) ) );
 
-		music_on = gui_mainmenu.LoadGUIStyle(( string) RuntimeServices.Coerce( script_localization.GetIcon( "music_on_normal" ), typeof( string ) ), ( string) RuntimeServices.Coerce( script_localization.GetIcon( "music_on_hover" ), typeof( string ) ) );
+		music_on = LoadGUIStyle(( string) RuntimeServices.Coerce( script_localization.GetIcon( "music_on_normal" ), typeof( string ) ), ( string) RuntimeServices.Coerce( script_localization.GetIcon( "music_on_hover" ), typeof( string ) ) );
 
-		music_off = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "music_off_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "music_off_hover" ), typeof( string ) ) );
+		music_off = LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "music_off_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "music_off_hover" ), typeof( string ) ) );
 
-		shadows_on = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "shadows_on_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "shadows_on_hover" ), typeof( string ) ) );
+		shadows_on = LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "shadows_on_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "shadows_on_hover" ), typeof( string ) ) );
 
-		shadows_off = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "shadows_off_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "shadows_off_hover" ), typeof( string ) ) );
+		shadows_off = LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "shadows_off_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "shadows_off_hover" ), typeof( string ) ) );
 
-		main_menu = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "main_menu_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "main_menu_hover" ), typeof( string ) ) );
+		main_menu = LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "main_menu_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "main_menu_hover" ), typeof( string ) ) );
 
 		// Rebuilt from scratch so flags from an earlier language selection do not linger.
 		gui_flags = new Boo.Lang.Hash();
@@ -305,11 +302,11 @@ public class gui_mainmenu : MonoBehaviour
 			{
 				// The selected flag uses its active texture for both states, so hovering over it
 				// shows no change.
-				gUIStyle = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "active" } ), typeof( string ) ), (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "active" } ), typeof( string ) ) );
+				gUIStyle = LoadGUIStyle( (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "active" } ), typeof( string ) ), (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "active" } ), typeof( string ) ) );
 			}
 			else
 			{
-				gUIStyle = gui_mainmenu.LoadGUIStyle( (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "normal" } ), typeof( string ) ), (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "hover" } ), typeof( string ) ) );
+				gUIStyle = LoadGUIStyle( (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "normal" } ), typeof( string ) ), (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "hover" } ), typeof( string ) ) );
 			}
 
 			gUIStyle.name = (string) RuntimeServices.Coerce( dictionaryEntry.Key, typeof( string ) );
@@ -321,7 +318,7 @@ public class gui_mainmenu : MonoBehaviour
 
 				// Swaps the current flag's textures once on load; ToggleFlag on the old and new
 				// flag later keeps only one swapped.
-				gui_mainmenu.ToggleFlag(gUIStyle );
+				ToggleFlag(gUIStyle );
 			}
 		}
 	}
@@ -340,9 +337,8 @@ public class gui_mainmenu : MonoBehaviour
 
 	private void ShowBackground(bool showFlags)
 	{
-		gui_mainmenu gui_mainmenu = this;
 
-		gui_mainmenu.CenterLabel( start_height, title );
+		CenterLabel( start_height, title );
 		if ( showFlags )
 		{
 			// Flags are laid out right to left from the screen's right edge, wrapping after
@@ -399,9 +395,9 @@ public class gui_mainmenu : MonoBehaviour
 
 					// The old flag is swapped back before the new one is swapped, so only one flag
 					// shows its swapped look.
-					gui_mainmenu.ToggleFlag( selected_style );
+					ToggleFlag( selected_style );
 
-					gui_mainmenu.ToggleFlag( gUIStyle );
+					ToggleFlag( gUIStyle );
 
 					selected_style = gUIStyle;
 
@@ -409,7 +405,7 @@ public class gui_mainmenu : MonoBehaviour
 
 					// Rebuilds gui_flags while it is being enumerated here; the loop keeps using
 					// the old table.
-					gui_mainmenu.SetGUIItems();
+					SetGUIItems();
 				}
 			}
 		}
@@ -417,9 +413,8 @@ public class gui_mainmenu : MonoBehaviour
 
 	private void ShowMainMenu( float left )
 	{
-		gui_mainmenu gui_mainmenu = this;
 		// Index 0 is the title texture, drawn only as spacing, so button results start at 1.
-		int num = gui_mainmenu.ShowMenu( left, new object[4]
+		int num = ShowMenu( left, new object[4]
 		{
 			title,
 			start,
@@ -451,7 +446,6 @@ public class gui_mainmenu : MonoBehaviour
 
 	private void ShowOptionsMenu( float left )
 	{
-		gui_mainmenu gui_mainmenu = this;
 
 		object[] array = new object[5]
 		{
@@ -482,7 +476,7 @@ public class gui_mainmenu : MonoBehaviour
 			array[3] = shadows_off;
 		}
 
-		int num = gui_mainmenu.ShowMenu( left, array, MenuItems.options );
+		int num = ShowMenu( left, array, MenuItems.options );
 
 		if ( num != -1 )
 		{
@@ -520,7 +514,6 @@ public class gui_mainmenu : MonoBehaviour
 
 	private int ShowMenu(float left, object[] items, MenuItems m_type)
 	{
-		gui_mainmenu gui_mainmenu = this;
 
 		// Alpha falls linearly with slide offset: at left = -450 on an 900 wide screen it is 0.5.
 		float num = ( (float) (Screen.width) - ( (float) (Mathf.Abs( left ) ) ) ) / (float) (Screen.width);
@@ -548,7 +541,7 @@ public class gui_mainmenu : MonoBehaviour
 			{
 				// A button still draws on the page that is sliding, but a click counts only when
 				// menu equals m_type, so no clicks register mid-slide.
-				if ( gui_mainmenu.CenterButton( y, (GUIStyle) RuntimeServices.Coerce( o, typeof( GUIStyle ) ) ) && m_type == menu )
+				if ( CenterButton( y, (GUIStyle) RuntimeServices.Coerce( o, typeof( GUIStyle ) ) ) && m_type == menu )
 				{
 					result = i;
 				}
