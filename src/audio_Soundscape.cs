@@ -82,23 +82,19 @@ public class audio_Soundscape : MonoBehaviour
 		{
 			// Waiting on the started coroutine holds this one until fadeDown finishes.
 			yield return StartCoroutine("fadeDown");
-			GameObject[] array = constantLoopings;
-			foreach (GameObject element in array)
+			foreach (GameObject element in constantLoopings)
 			{
 				UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_ConstantLooping)), "stopElement", new object[0], typeof(MonoBehaviour));
 			}
-			GameObject[] array2 = randomTriggered;
-			foreach (GameObject element2 in array2)
+			foreach (GameObject element2 in randomTriggered)
 			{
 				UnityRuntimeServices.Invoke(element2.GetComponent(typeof(audio_Soundscape_RandomlyTriggered)), "stopElement", new object[0], typeof(MonoBehaviour));
 			}
-			GameObject[] array3 = musicSequence;
-			foreach (GameObject element3 in array3)
+			foreach (GameObject element3 in musicSequence)
 			{
 				UnityRuntimeServices.Invoke(element3.GetComponent(typeof(audio_Soundscape_MusicSequence)), "stopElement", new object[0], typeof(MonoBehaviour));
 			}
-			GameObject[] array4 = tonesRandom;
-			foreach (GameObject element4 in array4)
+			foreach (GameObject element4 in tonesRandom)
 			{
 				UnityRuntimeServices.Invoke(element4.GetComponent(typeof(audio_Soundscape_MusicTonesRandom)), "stopElement", new object[0], typeof(MonoBehaviour));
 			}
@@ -112,8 +108,7 @@ public class audio_Soundscape : MonoBehaviour
 		// loop.
 		for (float volumeLevel = 0f; volumeLevel <= Volume; volumeLevel += UnityEngine.Time.deltaTime * 0.5f)
 		{
-			GameObject[] array = constantLoopings;
-			foreach (GameObject element in array)
+			foreach (GameObject element in constantLoopings)
 			{
 				// The volume is passed to updateVolume on each element by method name every frame.
 				// Elements decide how to apply it.
@@ -122,24 +117,21 @@ public class audio_Soundscape : MonoBehaviour
 					volumeLevel
 				}, typeof(MonoBehaviour));
 			}
-			GameObject[] array2 = randomTriggered;
-			foreach (GameObject element2 in array2)
+			foreach (GameObject element2 in randomTriggered)
 			{
 				UnityRuntimeServices.Invoke(element2.GetComponent(typeof(audio_Soundscape_RandomlyTriggered)), "updateVolume", new object[1]
 				{
 					volumeLevel
 				}, typeof(MonoBehaviour));
 			}
-			GameObject[] array3 = musicSequence;
-			foreach (GameObject element3 in array3)
+			foreach (GameObject element3 in musicSequence)
 			{
 				UnityRuntimeServices.Invoke(element3.GetComponent(typeof(audio_Soundscape_MusicSequence)), "updateVolume", new object[1]
 				{
 					volumeLevel
 				}, typeof(MonoBehaviour));
 			}
-			GameObject[] array4 = tonesRandom;
-			foreach (GameObject element4 in array4)
+			foreach (GameObject element4 in tonesRandom)
 			{
 				UnityRuntimeServices.Invoke(element4.GetComponent(typeof(audio_Soundscape_MusicTonesRandom)), "updateVolume", new object[1]
 				{
@@ -156,32 +148,28 @@ public class audio_Soundscape : MonoBehaviour
 		// receive 0 itself. A fade-down during a fade-up jumps straight to Volume.
 		for (float volumeLevel = Volume; volumeLevel > 0f; volumeLevel -= UnityEngine.Time.deltaTime * 0.5f)
 		{
-			GameObject[] array = constantLoopings;
-			foreach (GameObject element in array)
+			foreach (GameObject element in constantLoopings)
 			{
 				UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_ConstantLooping)), "updateVolume", new object[1]
 				{
 					volumeLevel
 				}, typeof(MonoBehaviour));
 			}
-			GameObject[] array2 = randomTriggered;
-			foreach (GameObject element2 in array2)
+			foreach (GameObject element2 in randomTriggered)
 			{
 				UnityRuntimeServices.Invoke(element2.GetComponent(typeof(audio_Soundscape_RandomlyTriggered)), "updateVolume", new object[1]
 				{
 					volumeLevel
 				}, typeof(MonoBehaviour));
 			}
-			GameObject[] array3 = musicSequence;
-			foreach (GameObject element3 in array3)
+			foreach (GameObject element3 in musicSequence)
 			{
 				UnityRuntimeServices.Invoke(element3.GetComponent(typeof(audio_Soundscape_MusicSequence)), "updateVolume", new object[1]
 				{
 					volumeLevel
 				}, typeof(MonoBehaviour));
 			}
-			GameObject[] array4 = tonesRandom;
-			foreach (GameObject element4 in array4)
+			foreach (GameObject element4 in tonesRandom)
 			{
 				UnityRuntimeServices.Invoke(element4.GetComponent(typeof(audio_Soundscape_MusicTonesRandom)), "updateVolume", new object[1]
 				{
