@@ -338,9 +338,8 @@ public class gui_level : MonoBehaviour
 				alphaOut = 1f;
 			}
 		}
-		float a = alphaOut;
 		Color color = GUI.color;
-		color.a = a;
+		color.a = alphaOut;
 		GUI.color = color;
 		// A negative depth draws this in front of other GUI calls.
 		GUI.depth = drawDepth;
@@ -371,9 +370,8 @@ public class gui_level : MonoBehaviour
 				alphaIn = 0f;
 			}
 		}
-		float a = alphaIn;
 		Color color = GUI.color;
-		color.a = a;
+		color.a = alphaIn;
 		GUI.color = color;
 		GUI.depth = drawDepth;
 		GUI.Box(screenRect, texture);
@@ -394,9 +392,8 @@ public class gui_level : MonoBehaviour
 	/// </summary>
 	public virtual void FillScreen(bool restart)
 	{
-		float a = 1f;
 		Color color = GUI.color;
-		color.a = a;
+		color.a = 1f;
 		GUI.color = color;
 		GUI.depth = drawDepth;
 		if (restart)
