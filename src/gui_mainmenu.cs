@@ -607,11 +607,9 @@ public class gui_mainmenu : MonoBehaviour
 		{
 			alphaOut += 1f * fadeSpeed * Time.deltaTime;
 
-			float a = alphaOut;
-
 			color = GUI.color;
 
-			color.a = a;
+			color.a = alphaOut;
 
 			GUI.color = color;
 
