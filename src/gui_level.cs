@@ -82,7 +82,7 @@ public class gui_level : MonoBehaviour
 		inactive_icons = null;
 		// Built 20 pixels past every edge so the fade box covers the screen with no visible
 		// border.
-		screenRect = checked(new Rect(-20f, -20f, checked((float)(Screen.width + 40)), checked((float)(Screen.height + 40))));
+		screenRect = new Rect(-20f, -20f, checked((float)(Screen.width + 40)), checked((float)(Screen.height + 40)));
 		script_localization = null;
 		script_persistentSounds = null;
 		script_settings = null;
@@ -98,7 +98,7 @@ public class gui_level : MonoBehaviour
 	public virtual void Start()
 	{
 		GameObject gameObject = GameObject.Find("Settings");
-		if ((bool)gameObject)
+		if (gameObject)
 		{
 			script_settings = (gui_store)gameObject.GetComponent(typeof(gui_store));
 			script_localization = (localization_reader)gameObject.GetComponent(typeof(localization_reader));
@@ -125,7 +125,7 @@ public class gui_level : MonoBehaviour
 			}
 		}
 		GameObject gameObject2 = GameObject.Find("audio_PersistentSounds");
-		if ((bool)gameObject2)
+		if (gameObject2)
 		{
 			script_persistentSounds = (audio_PersistentSounds)gameObject2.GetComponent(typeof(audio_PersistentSounds));
 		}
@@ -223,7 +223,7 @@ public class gui_level : MonoBehaviour
 		if (!credits_done)
 		{
 			// Done when the texture's bottom edge has passed the screen top.
-			credits_done = (float)credits_rect.y < (float)((float)creditsTexture.height * -1f);
+			credits_done = credits_rect.y < (float)creditsTexture.height * -1f;
 		}
 		credits_fadingIn = (credits_clicked || credits_done) && credits_fadedOut;
 		if (credits_fadingIn && FadeIn(true))
@@ -263,7 +263,7 @@ public class gui_level : MonoBehaviour
 			{
 				credits_rect.y -= 100f * Time.smoothDeltaTime;
 				last_time = Time.time;
-				if (credits_rect.y < (float)((float)creditsTexture.height * -1f) || Input.GetMouseButtonUp(0))
+				if (credits_rect.y < (float)creditsTexture.height * -1f || Input.GetMouseButtonUp(0))
 				{
 					credits_state = checked(credits_state + 1);
 				}
@@ -295,7 +295,7 @@ public class gui_level : MonoBehaviour
 
 	private Rect GetHUDRect(Texture2D image, float x)
 	{
-		return new Rect(x, 0f, checked((float)image.width), checked((float)image.height));
+		return new Rect(x, 0f, (float)image.width, (float)image.height);
 	}
 
 	public virtual bool FadeOutRestart()
@@ -329,7 +329,7 @@ public class gui_level : MonoBehaviour
 	/// </summary>
 	public virtual bool FadeOut(Texture2D texture)
 	{
-		screenRect = checked(new Rect(-20f, -20f, checked((float)(Screen.width + 40)), checked((float)(Screen.height + 40))));
+		screenRect = new Rect(-20f, -20f, checked((float)(Screen.width + 40)), checked((float)(Screen.height + 40)));
 		if (alphaOut < 1f)
 		{
 			alphaOut += 1f * fadeSpeed * Time.deltaTime;
@@ -360,7 +360,7 @@ public class gui_level : MonoBehaviour
 
 	public virtual bool FadeIn(Texture2D texture)
 	{
-		screenRect = checked(new Rect(-20f, -20f, checked((float)(Screen.width + 40)), checked((float)(Screen.height + 40))));
+		screenRect = new Rect(-20f, -20f, checked((float)(Screen.width + 40)), checked((float)(Screen.height + 40)));
 		if (alphaIn > 0f)
 		{
 			// It fades in at 0.9 of the fade-out speed, about 2.5 seconds at the default.
