@@ -92,28 +92,28 @@ public class gui_mainmenu : MonoBehaviour
 		GameObject gameObject = GameObject.Find( "audio_PersistentSounds" );
 		if ( !gameObject )
 		{
-			gameObject = (GameObject) (object) GameObject.Instantiate( audioPrefab );
+			gameObject = (GameObject) GameObject.Instantiate( audioPrefab );
 
 			gameObject.name = "audio_PersistentSounds";
 		}
 
-		script_persistentSounds = ( audio_PersistentSounds) (object) gameObject.GetComponent( typeof( audio_PersistentSounds ) );
+		script_persistentSounds = ( audio_PersistentSounds) gameObject.GetComponent( typeof( audio_PersistentSounds ) );
 
 		// The Settings object holds localization and stored settings; it is created from the
 		// prefab only when no earlier scene left one behind.
 		GameObject gameObject2 = GameObject.Find( "Settings" );
 		if ( !gameObject2 )
 		{
-			gameObject2 = (GameObject) (object) GameObject.Instantiate( settingsPrefab );
+			gameObject2 = (GameObject) GameObject.Instantiate( settingsPrefab );
 
 			gameObject2.name = "Settings";
 		}
 
-		script_localization = ( localization_reader) (object) gameObject2.GetComponent( typeof( localization_reader ) );
+		script_localization = ( localization_reader) gameObject2.GetComponent( typeof( localization_reader ) );
 
-		script_settings = ( gui_store) (object) gameObject2.GetComponent( typeof( gui_store ) );
+		script_settings = ( gui_store) gameObject2.GetComponent( typeof( gui_store ) );
 
-		script_gui = ( gui_level) (object) GetComponent( typeof( gui_level ) );
+		script_gui = ( gui_level) GetComponent( typeof( gui_level ) );
 
 		// Must run after localization is found, since every button and flag style is loaded
 		// through it.
@@ -125,7 +125,7 @@ public class gui_mainmenu : MonoBehaviour
 
 		// Assumes the scene has an object named IntroScene; without it this line throws and the
 		// rest of Start is skipped.
-		script_animationControl = ( intro_AnimationControl) (object) gameObject3.GetComponent( typeof( intro_AnimationControl ) );
+		script_animationControl = ( intro_AnimationControl) gameObject3.GetComponent( typeof( intro_AnimationControl ) );
 
 		script_animationControl.Init();
 
@@ -195,9 +195,9 @@ public class gui_mainmenu : MonoBehaviour
 		// Slides both pages left together, the options page one screen width behind, until it
 		// reaches x = 0.
 		case MenuItems.main_out:
-			showMainMenu.Invoke( (float) splitX);
+			showMainMenu.Invoke( splitX);
 
-			showOptionsMenu.Invoke( (float) (splitX + Screen.width) );
+			showOptionsMenu.Invoke( splitX + Screen.width );
 
 			// Moves at menu_speed pixels per second; at 450 and a width of 900 the slide takes two
 			// seconds.
@@ -214,9 +214,9 @@ public class gui_mainmenu : MonoBehaviour
 			break;
 
 		case MenuItems.options_out:
-			showOptionsMenu.Invoke( (float) splitX );
+			showOptionsMenu.Invoke( splitX );
 
-			showMainMenu.Invoke( (float) (splitX + Screen.width) );
+			showMainMenu.Invoke( splitX + Screen.width );
 
 			splitX -= menu_speed * Time.deltaTime;
 
@@ -292,7 +292,7 @@ public class gui_mainmenu : MonoBehaviour
 
 		GUIStyle gUIStyle;
 
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator( (object) flags );
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator( flags );
 		while ( enumerator.MoveNext() )
 		{
 			dictionaryEntry = (DictionaryEntry) enumerator.Current;
@@ -302,11 +302,11 @@ public class gui_mainmenu : MonoBehaviour
 			{
 				// The selected flag uses its active texture for both states, so hovering over it
 				// shows no change.
-				gUIStyle = LoadGUIStyle( (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "active" } ), typeof( string ) ), (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "active" } ), typeof( string ) ) );
+				gUIStyle = LoadGUIStyle( (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( dictionaryEntry, "Value", new object[] { "active" } ), typeof( string ) ), (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( dictionaryEntry, "Value", new object[] { "active" } ), typeof( string ) ) );
 			}
 			else
 			{
-				gUIStyle = LoadGUIStyle( (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "normal" } ), typeof( string ) ), (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( (object) dictionaryEntry, "Value", new object[] { "hover" } ), typeof( string ) ) );
+				gUIStyle = LoadGUIStyle( (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( dictionaryEntry, "Value", new object[] { "normal" } ), typeof( string ) ), (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( dictionaryEntry, "Value", new object[] { "hover" } ), typeof( string ) ) );
 			}
 
 			gUIStyle.name = (string) RuntimeServices.Coerce( dictionaryEntry.Key, typeof( string ) );
@@ -357,7 +357,7 @@ public class gui_mainmenu : MonoBehaviour
 
 			Rect screenRect;
 
-			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator( (object) gui_flags );
+			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator( gui_flags );
 			while ( enumerator.MoveNext() )
 			{
 				dictionaryEntry = (DictionaryEntry) enumerator.Current;
@@ -516,7 +516,7 @@ public class gui_mainmenu : MonoBehaviour
 	{
 
 		// Alpha falls linearly with slide offset: at left = -450 on an 900 wide screen it is 0.5.
-		float num = ( (float) (Screen.width) - ( (float) (Mathf.Abs( left ) ) ) ) / (float) (Screen.width);
+		float num = ( (float) Screen.width - Mathf.Abs( left ) ) / (float) Screen.width;
 
 		Color color = GUI.color;
 
@@ -570,12 +570,12 @@ public class gui_mainmenu : MonoBehaviour
 
 		if ( normal_path != null && normal_path != string.Empty)
 		{
-			gUIStyle.normal.background = (Texture2D) (object) Texture2D.Instantiate( Resources.Load( normal_path ) );
+			gUIStyle.normal.background = (Texture2D) Texture2D.Instantiate( Resources.Load( normal_path ) );
 		}
 
 		if ( hover_path != null && hover_path != string.Empty)
 		{
-			gUIStyle.hover.background = (Texture2D) (object) Texture2D.Instantiate( Resources.Load( hover_path ) );
+			gUIStyle.hover.background = (Texture2D) Texture2D.Instantiate( Resources.Load( hover_path ) );
 		}
 
 		return gUIStyle;
