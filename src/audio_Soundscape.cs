@@ -30,7 +30,7 @@ public class audio_Soundscape : MonoBehaviour
 	public void GetSettings()
 	{
 		GameObject gameObject = GameObject.Find("Settings");
-		script_settings = (gui_store)Boo.Lang.Runtime.RuntimeServices.Coerce((!gameObject) ? ((object)null) : gameObject.GetComponent(typeof(gui_store)), typeof(gui_store));
+		script_settings = (gui_store)Boo.Lang.Runtime.RuntimeServices.Coerce((!gameObject) ? null : gameObject.GetComponent(typeof(gui_store)), typeof(gui_store));
 		sound_on = (!script_settings || script_settings.sound_on);
 		music_on = (!script_settings || script_settings.music_on);
 	}

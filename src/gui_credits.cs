@@ -40,7 +40,7 @@ public class gui_credits : MonoBehaviour
 		GameObject gameObject3 = GameObject.Find("audio_PersistentSounds");
 		// The credits theme plays only when both the settings and persistent-sound objects exist
 		// in the scene.
-		if ((bool)gameObject2 && (bool)gameObject3)
+		if (gameObject2 && gameObject3)
 		{
 			gui_store gui_store = (gui_store)gameObject2.GetComponent(typeof(gui_store));
 			audio_PersistentSounds audio_PersistentSounds = (audio_PersistentSounds)gameObject3.GetComponent(typeof(audio_PersistentSounds));

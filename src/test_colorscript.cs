@@ -14,7 +14,7 @@ public class test_colorscript : MonoBehaviour
 	public virtual void ChangeColor(Transform obj)
 	{
 		// Returns without changes when obj is null or destroyed.
-		if ((bool)obj)
+		if (obj)
 			obj.renderer.material.color = Color.red;
 	}
 	public virtual void Main()
