@@ -162,7 +162,7 @@ public class gui_level : MonoBehaviour
 						// The flag is set before reloading so the new scene can tell a restart
 						// from a fresh entry.
 						script_settings.levelRestarted = true;
-						if ((bool)script_persistentSounds)
+						if (script_persistentSounds)
 						{
 							script_persistentSounds.StartCoroutine_Auto(script_persistentSounds.PlayRestartSound());
 						}
