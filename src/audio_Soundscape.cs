@@ -29,8 +29,8 @@ public class audio_Soundscape : MonoBehaviour
 
 	public void GetSettings()
 	{
-		GameObject gameObject = GameObject.Find("Settings");
-		script_settings = (gui_store)Boo.Lang.Runtime.RuntimeServices.Coerce((!gameObject) ? null : gameObject.GetComponent(typeof(gui_store)), typeof(gui_store));
+		GameObject settingsObject = GameObject.Find("Settings");
+		script_settings = (gui_store)Boo.Lang.Runtime.RuntimeServices.Coerce((!settingsObject) ? null : settingsObject.GetComponent(typeof(gui_store)), typeof(gui_store));
 		sound_on = (!script_settings || script_settings.sound_on);
 		music_on = (!script_settings || script_settings.music_on);
 	}

@@ -33,17 +33,17 @@ public class gui_credits : MonoBehaviour
 		creditsGuiTextPrefab.guiText.material.color = Color.white;
 		creditsGuiText = (GameObject)UnityEngine.Object.Instantiate(creditsGuiTextPrefab, new Vector3(0.25f, 0f, 0f), Quaternion.identity);
 		creditsGuiText.guiText.text = creditsFile.text;
-		GameObject gameObject = GameObject.Find("Main Camera");
+		GameObject mainCamera = GameObject.Find("Main Camera");
 		// Looked up by name; if "Main Camera" is absent this throws.
-		gameEvents = gameObject.gameObject.GetComponentInChildren(typeof(events_game));
-		GameObject gameObject2 = GameObject.Find("Settings");
-		GameObject gameObject3 = GameObject.Find("audio_PersistentSounds");
+		gameEvents = mainCamera.gameObject.GetComponentInChildren(typeof(events_game));
+		GameObject settingsObject = GameObject.Find("Settings");
+		GameObject soundsObject = GameObject.Find("audio_PersistentSounds");
 		// The credits theme plays only when both the settings and persistent-sound objects exist
 		// in the scene.
-		if (gameObject2 && gameObject3)
+		if (settingsObject && soundsObject)
 		{
-			gui_store gui_store = (gui_store)gameObject2.GetComponent(typeof(gui_store));
-			audio_PersistentSounds audio_PersistentSounds = (audio_PersistentSounds)gameObject3.GetComponent(typeof(audio_PersistentSounds));
+			gui_store gui_store = (gui_store)settingsObject.GetComponent(typeof(gui_store));
+			audio_PersistentSounds audio_PersistentSounds = (audio_PersistentSounds)soundsObject.GetComponent(typeof(audio_PersistentSounds));
 			if (gui_store.play_credits_theme)
 			{
 				audio_PersistentSounds.PlayCreditsTheme();

@@ -97,11 +97,11 @@ public class gui_level : MonoBehaviour
 
 	public virtual void Start()
 	{
-		GameObject gameObject = GameObject.Find("Settings");
-		if (gameObject)
+		GameObject settingsObject = GameObject.Find("Settings");
+		if (settingsObject)
 		{
-			script_settings = (gui_store)gameObject.GetComponent(typeof(gui_store));
-			script_localization = (localization_reader)gameObject.GetComponent(typeof(localization_reader));
+			script_settings = (gui_store)settingsObject.GetComponent(typeof(gui_store));
+			script_localization = (localization_reader)settingsObject.GetComponent(typeof(localization_reader));
 			restart_big = LoadGUIStyle((string)RuntimeServices.Coerce(script_localization.GetIcon("restart_big_normal"), typeof(string)), (string)RuntimeServices.Coerce(script_localization.GetIcon("restart_big_hover"), typeof(string)));
 			// Scene 0 has no icon, so slot i holds scene i+1; with 5 scenes there are 4 icons.
 			cube_icons = new GUIStyle[checked(Application.levelCount - 1)];
@@ -124,10 +124,10 @@ public class gui_level : MonoBehaviour
 				inactive_icons[RuntimeServices.NormalizeArrayIndex(inactive_icons, checked(level - 1))] = inactiveStyle;
 			}
 		}
-		GameObject gameObject2 = GameObject.Find("audio_PersistentSounds");
-		if (gameObject2)
+		GameObject soundsObject = GameObject.Find("audio_PersistentSounds");
+		if (soundsObject)
 		{
-			script_persistentSounds = (audio_PersistentSounds)gameObject2.GetComponent(typeof(audio_PersistentSounds));
+			script_persistentSounds = (audio_PersistentSounds)soundsObject.GetComponent(typeof(audio_PersistentSounds));
 		}
 		// Centred horizontally and placed just below the screen bottom so the credits rise into
 		// view.

@@ -89,29 +89,29 @@ public class gui_mainmenu : MonoBehaviour
 
 		// Reuses the sound object that survives scene loads, so coming back to the menu never
 		// creates a second one.
-		GameObject gameObject = GameObject.Find( "audio_PersistentSounds" );
-		if ( !gameObject )
+		GameObject soundsObject = GameObject.Find( "audio_PersistentSounds" );
+		if ( !soundsObject )
 		{
-			gameObject = (GameObject) GameObject.Instantiate( audioPrefab );
+			soundsObject = (GameObject) GameObject.Instantiate( audioPrefab );
 
-			gameObject.name = "audio_PersistentSounds";
+			soundsObject.name = "audio_PersistentSounds";
 		}
 
-		script_persistentSounds = ( audio_PersistentSounds) gameObject.GetComponent( typeof( audio_PersistentSounds ) );
+		script_persistentSounds = ( audio_PersistentSounds) soundsObject.GetComponent( typeof( audio_PersistentSounds ) );
 
 		// The Settings object holds localization and stored settings; it is created from the
 		// prefab only when no earlier scene left one behind.
-		GameObject gameObject2 = GameObject.Find( "Settings" );
-		if ( !gameObject2 )
+		GameObject settingsObject = GameObject.Find( "Settings" );
+		if ( !settingsObject )
 		{
-			gameObject2 = (GameObject) GameObject.Instantiate( settingsPrefab );
+			settingsObject = (GameObject) GameObject.Instantiate( settingsPrefab );
 
-			gameObject2.name = "Settings";
+			settingsObject.name = "Settings";
 		}
 
-		script_localization = ( localization_reader) gameObject2.GetComponent( typeof( localization_reader ) );
+		script_localization = ( localization_reader) settingsObject.GetComponent( typeof( localization_reader ) );
 
-		script_settings = ( gui_store) gameObject2.GetComponent( typeof( gui_store ) );
+		script_settings = ( gui_store) settingsObject.GetComponent( typeof( gui_store ) );
 
 		script_gui = ( gui_level) GetComponent( typeof( gui_level ) );
 
@@ -121,11 +121,11 @@ public class gui_mainmenu : MonoBehaviour
 
 		script_persistentSounds.PlayIntroTheme();
 
-		GameObject gameObject3 = GameObject.Find( "IntroScene" );
+		GameObject introScene = GameObject.Find( "IntroScene" );
 
 		// Assumes the scene has an object named IntroScene; without it this line throws and the
 		// rest of Start is skipped.
-		script_animationControl = ( intro_AnimationControl) gameObject3.GetComponent( typeof( intro_AnimationControl ) );
+		script_animationControl = ( intro_AnimationControl) introScene.GetComponent( typeof( intro_AnimationControl ) );
 
 		script_animationControl.Init();
 
