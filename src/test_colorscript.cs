@@ -11,11 +11,11 @@ public class test_colorscript : MonoBehaviour
 	public test_colorscript() //Constructor
 	{
 	}
-	public virtual void ChangeColor(Transform obj)
+	public virtual void ChangeColor(Transform target)
 	{
-		// Returns without changes when obj is null or destroyed.
-		if (obj)
-			obj.renderer.material.color = Color.red;
+		// Returns without changes when target is null or destroyed.
+		if (target)
+			target.renderer.material.color = Color.red;
 	}
 	public virtual void Main()
 	{
