@@ -516,11 +516,11 @@ public class gui_mainmenu : MonoBehaviour
 	{
 
 		// Alpha falls linearly with slide offset: at left = -450 on an 900 wide screen it is 0.5.
-		float num = ( (float) Screen.width - Mathf.Abs( left ) ) / (float) Screen.width;
+		float alpha = ( (float) Screen.width - Mathf.Abs( left ) ) / (float) Screen.width;
 
 		Color color = GUI.color;
 
-		color.a = num;
+		color.a = alpha;
 
 		GUI.color = color;
 
@@ -583,18 +583,18 @@ public class gui_mainmenu : MonoBehaviour
 
 	private void CenterLabel( float y, Texture2D texture)
 	{
-		int num = checked( Screen.width / 2 - texture.width / 2 );
+		int x = checked( Screen.width / 2 - texture.width / 2 );
 
-		GUI.Label( new Rect( num, y, (float) texture.width, (float) texture.height ), texture );
+		GUI.Label( new Rect( x, y, (float) texture.width, (float) texture.height ), texture );
 	}
 
 	private bool CenterButton( float y, GUIStyle style)
 	{
 		Texture2D background = style.normal.background;
 
-		int num = checked( Screen.width / 2 - background.width / 2 );
+		int x = checked( Screen.width / 2 - background.width / 2 );
 
-		return GUI.Button( new Rect( num, y, (float) background.width, (float) background.height ), string.Empty, style );
+		return GUI.Button( new Rect( x, y, (float) background.width, (float) background.height ), string.Empty, style );
 	}
 
 	public bool FadeOut()
