@@ -86,7 +86,6 @@ public class gui_mainmenu : MonoBehaviour
 
 	public void Start()
 	{
-
 		// Reuses the sound object that survives scene loads, so coming back to the menu never
 		// creates a second one.
 		GameObject soundsObject = GameObject.Find( "audio_PersistentSounds" );
@@ -160,7 +159,6 @@ public class gui_mainmenu : MonoBehaviour
 
 	public void OnGUI()
 	{
-
 		Action<float> showMainMenu = ShowMainMenu;
 
 		Action<float> showOptionsMenu = ShowOptionsMenu;
@@ -258,7 +256,6 @@ public class gui_mainmenu : MonoBehaviour
 
 	public void SetGUIItems()
 	{
-
 		// Called again on each language change, so every button texture is reloaded for the new
 		// language.
 		start = LoadGUIStyle( (string) RuntimeServices.Coerce( script_localization.GetIcon( "start_normal" ), typeof( string ) ), (string) RuntimeServices.Coerce( script_localization.GetIcon( "start_hover" ), typeof( string ) ) );
@@ -337,7 +334,6 @@ public class gui_mainmenu : MonoBehaviour
 
 	private void ShowBackground(bool showFlags)
 	{
-
 		CenterLabel( start_height, title );
 		if ( showFlags )
 		{
@@ -446,7 +442,6 @@ public class gui_mainmenu : MonoBehaviour
 
 	private void ShowOptionsMenu( float left )
 	{
-
 		object[] array = new object[5]
 		{
 			title,
@@ -514,7 +509,6 @@ public class gui_mainmenu : MonoBehaviour
 
 	private int ShowMenu(float left, object[] items, MenuItems m_type)
 	{
-
 		// Alpha falls linearly with slide offset: at left = -450 on an 900 wide screen it is 0.5.
 		float alpha = ( (float) Screen.width - Mathf.Abs( left ) ) / (float) Screen.width;
 
