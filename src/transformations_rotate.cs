@@ -81,8 +81,8 @@ public class transformations_rotate : MonoBehaviour
 		IEnumerator enumerator = default(IEnumerator);
 		try
 		{
-			IEnumerator enumerator2 = (enumerator = UnityRuntimeServices.GetEnumerator(obj));
-			while (enumerator2.MoveNext())
+			enumerator = UnityRuntimeServices.GetEnumerator(obj);
+			while (enumerator.MoveNext())
 			{
 				Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
 				if (!((Object)((Component)transform).transform).name.EndsWith("Soldiers"))
@@ -134,8 +134,8 @@ public class transformations_rotate : MonoBehaviour
 			IEnumerator enumerator = default(IEnumerator);
 			try
 			{
-				IEnumerator enumerator2 = (enumerator = UnityRuntimeServices.GetEnumerator(obj));
-				while (enumerator2.MoveNext())
+				enumerator = UnityRuntimeServices.GetEnumerator(obj);
+				while (enumerator.MoveNext())
 				{
 					Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
 					// Only cells named cube_Box whose direct parent is the pivot go back to the
@@ -193,8 +193,8 @@ public class transformations_rotate : MonoBehaviour
 		IEnumerator enumerator = default(IEnumerator);
 		try
 		{
-			IEnumerator enumerator2 = (enumerator = UnityRuntimeServices.GetEnumerator(obj));
-			while (enumerator2.MoveNext())
+			enumerator = UnityRuntimeServices.GetEnumerator(obj);
+			while (enumerator.MoveNext())
 			{
 				Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
 				if (!((Object)((Component)transform).transform).name.EndsWith("Soldiers"))
@@ -279,8 +279,8 @@ public class transformations_rotate : MonoBehaviour
 		IEnumerator enumerator = default(IEnumerator);
 		try
 		{
-			IEnumerator enumerator2 = (enumerator = UnityRuntimeServices.GetEnumerator(obj));
-			while (enumerator2.MoveNext())
+			enumerator = UnityRuntimeServices.GetEnumerator(obj);
+			while (enumerator.MoveNext())
 			{
 				Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
 				if (!((Object)((Component)transform).transform).name.EndsWith("Soldiers"))
@@ -318,8 +318,8 @@ public class transformations_rotate : MonoBehaviour
 		IEnumerator enumerator = default(IEnumerator);
 		try
 		{
-			IEnumerator enumerator2 = (enumerator = UnityRuntimeServices.GetEnumerator(obj));
-			while (enumerator2.MoveNext())
+			enumerator = UnityRuntimeServices.GetEnumerator(obj);
+			while (enumerator.MoveNext())
 			{
 				Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
 				if (!((Object)((Component)transform).transform).name.EndsWith("Soldiers"))
@@ -358,8 +358,8 @@ public class transformations_rotate : MonoBehaviour
 		IEnumerator enumerator = default(IEnumerator);
 		try
 		{
-			IEnumerator enumerator2 = (enumerator = UnityRuntimeServices.GetEnumerator(obj));
-			while (enumerator2.MoveNext())
+			enumerator = UnityRuntimeServices.GetEnumerator(obj);
+			while (enumerator.MoveNext())
 			{
 				Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
 				if (((Object)transform.transform).name.EndsWith("Forrest_a") || ((Object)transform.transform).name.EndsWith("Forrest_b") || ((Object)transform.transform).name.EndsWith("Forrest_c"))
