@@ -3,7 +3,6 @@ using System.Collections;
 using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
-using Object = UnityEngine.Object;
 
 [Serializable]
 [RequireComponent(typeof(performance_CubeOptimizations))]
@@ -34,7 +33,7 @@ public class transformations_rotate : MonoBehaviour
 		// The cube root is looked up by its object name. A scene object named "Cube" must exist
 		// before Awake, or the component lookup that follows has no object to use.
 		cube_root = GameObject.Find(cube_name);
-		script_performanceCubeOptimizations = (performance_CubeOptimizations)((Component)this).gameObject.GetComponent(typeof(performance_CubeOptimizations));
+		script_performanceCubeOptimizations = (performance_CubeOptimizations)gameObject.GetComponent(typeof(performance_CubeOptimizations));
 		script_cubeDefs = (tiles_cubeDefinitions)cube_root.GetComponent(typeof(tiles_cubeDefinitions));
 	}
 
@@ -85,13 +84,13 @@ public class transformations_rotate : MonoBehaviour
 			while (enumerator.MoveNext())
 			{
 				Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
-				if (!((Object)((Component)transform).transform).name.EndsWith("Soldiers"))
+				if (!transform.transform.name.EndsWith("Soldiers"))
 				{
 					continue;
 				}
-				if (((Component)transform).transform.position.y < (float)(GetTopGrid().length - 0.5f))
+				if (transform.transform.position.y < GetTopGrid().length - 0.5f)
 				{
-					((Component)transform).animation.CrossFade("hangs on the side idle");
+					transform.animation.CrossFade("hangs on the side idle");
 					UnityRuntimeServices.Update(enumerator, transform);
 				}
 			}
@@ -126,7 +125,7 @@ public class transformations_rotate : MonoBehaviour
 	/// </summary>
 	public virtual void UnGroupSide()
 	{
-		if ((bool)(Object)side_obj)
+		if (side_obj)
 		{
 			DoSoldiersTurning();
 			DoSoldiersHangingIdle();
@@ -141,7 +140,7 @@ public class transformations_rotate : MonoBehaviour
 					// Only cells named cube_Box whose direct parent is the pivot go back to the
 					// cube root. Everything else still under the pivot is removed by the Destroy
 					// below.
-					if ((bool)(Object)transform.parent && ((Object)transform.parent).name == ((Object)side_obj).name && ((Object)transform).name == "cube_Box")
+					if (transform.parent && transform.parent.name == side_obj.name && transform.name == "cube_Box")
 					{
 						transform.parent = cube_root.transform;
 						UnityRuntimeServices.Update(enumerator, transform);
@@ -197,11 +196,11 @@ public class transformations_rotate : MonoBehaviour
 			while (enumerator.MoveNext())
 			{
 				Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
-				if (!((Object)((Component)transform).transform).name.EndsWith("Soldiers"))
+				if (!transform.transform.name.EndsWith("Soldiers"))
 				{
 					continue;
 				}
-				if (!(((Component)transform).transform.position.y < (float)(GetTopGrid().length + 0.4f)))
+				if (!(transform.transform.position.y < GetTopGrid().length + 0.4f))
 				{
 					continue;
 				}
@@ -209,24 +208,24 @@ public class transformations_rotate : MonoBehaviour
 				// lets a freshly rotated transform still match a unit direction.
 				if (axis == new Vector3(1f, 0f, 0f))
 				{
-					if (!(((Component)transform).transform.forward == new Vector3(0f, 0f, -1f)) && ((Component)transform).transform.forward == new Vector3(0f, 0f, 1f))
+					if (!(transform.transform.forward == new Vector3(0f, 0f, -1f)) && transform.transform.forward == new Vector3(0f, 0f, 1f))
 					{
-						((Component)transform).transform.Rotate(new Vector3(0f, 1f, 0f), -90f);
+						transform.transform.Rotate(new Vector3(0f, 1f, 0f), -90f);
 						UnityRuntimeServices.Update(enumerator, transform);
 					}
-					else if (!(((Component)transform).transform.forward == new Vector3(0f, 1f, 0f)) && ((Component)transform).transform.forward == new Vector3(0f, -1f, 0f))
+					else if (!(transform.transform.forward == new Vector3(0f, 1f, 0f)) && transform.transform.forward == new Vector3(0f, -1f, 0f))
 					{
-						((Component)transform).transform.Rotate(new Vector3(0f, 1f, 0f), 180f);
+						transform.transform.Rotate(new Vector3(0f, 1f, 0f), 180f);
 						UnityRuntimeServices.Update(enumerator, transform);
 					}
-					else if (((Component)transform).transform.forward == new Vector3(-1f, 0f, 0f))
+					else if (transform.transform.forward == new Vector3(-1f, 0f, 0f))
 					{
-						((Component)transform).transform.Rotate(new Vector3(0f, 1f, 0f), 90f);
+						transform.transform.Rotate(new Vector3(0f, 1f, 0f), 90f);
 						UnityRuntimeServices.Update(enumerator, transform);
 					}
-					else if (((Component)transform).transform.forward == new Vector3(1f, 0f, 0f))
+					else if (transform.transform.forward == new Vector3(1f, 0f, 0f))
 					{
-						((Component)transform).transform.Rotate(new Vector3(0f, 1f, 0f), -90f);
+						transform.transform.Rotate(new Vector3(0f, 1f, 0f), -90f);
 						UnityRuntimeServices.Update(enumerator, transform);
 					}
 				}
@@ -234,26 +233,26 @@ public class transformations_rotate : MonoBehaviour
 				{
 					continue;
 				}
-				if (((Component)transform).transform.forward == new Vector3(0f, 0f, -1f))
+				if (transform.transform.forward == new Vector3(0f, 0f, -1f))
 				{
-					((Component)transform).transform.Rotate(new Vector3(0f, 1f, 0f), 90f);
+					transform.transform.Rotate(new Vector3(0f, 1f, 0f), 90f);
 					UnityRuntimeServices.Update(enumerator, transform);
 				}
-				else if (((Component)transform).transform.forward == new Vector3(0f, 0f, 1f))
+				else if (transform.transform.forward == new Vector3(0f, 0f, 1f))
 				{
-					((Component)transform).transform.Rotate(new Vector3(0f, 1f, 0f), 90f);
+					transform.transform.Rotate(new Vector3(0f, 1f, 0f), 90f);
 					UnityRuntimeServices.Update(enumerator, transform);
 				}
-				else if (!(((Component)transform).transform.forward == new Vector3(0f, 1f, 0f)))
+				else if (!(transform.transform.forward == new Vector3(0f, 1f, 0f)))
 				{
-					if (((Component)transform).transform.forward == new Vector3(0f, -1f, 0f))
+					if (transform.transform.forward == new Vector3(0f, -1f, 0f))
 					{
-						((Component)transform).transform.Rotate(new Vector3(0f, 1f, 0f), 180f);
+						transform.transform.Rotate(new Vector3(0f, 1f, 0f), 180f);
 						UnityRuntimeServices.Update(enumerator, transform);
 					}
-					else if (((Component)transform).transform.forward == new Vector3(-1f, 0f, 0f))
+					else if (transform.transform.forward == new Vector3(-1f, 0f, 0f))
 					{
-						((Component)transform).transform.Rotate(new Vector3(0f, 1f, 0f), 90f);
+						transform.transform.Rotate(new Vector3(0f, 1f, 0f), 90f);
 						UnityRuntimeServices.Update(enumerator, transform);
 					}
 				}
@@ -283,18 +282,18 @@ public class transformations_rotate : MonoBehaviour
 			while (enumerator.MoveNext())
 			{
 				Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
-				if (!((Object)((Component)transform).transform).name.EndsWith("Soldiers"))
+				if (!transform.transform.name.EndsWith("Soldiers"))
 				{
 					continue;
 				}
-				if (axis == new Vector3(1f, 0f, 0f) && !(((Component)transform).transform.position.x < (float)(GetTopGrid().length + 0.5f)))
+				if (axis == new Vector3(1f, 0f, 0f) && !(transform.transform.position.x < GetTopGrid().length + 0.5f))
 				{
-					((Component)transform).animation.CrossFade("turns ccw");
+					transform.animation.CrossFade("turns ccw");
 					UnityRuntimeServices.Update(enumerator, transform);
 				}
-				if (axis == new Vector3(0f, 0f, 1f) && ((Component)transform).transform.position.z < 0.1f * -1f)
+				if (axis == new Vector3(0f, 0f, 1f) && transform.transform.position.z < 0.1f * -1f)
 				{
-					((Component)transform).animation.CrossFade("turn");
+					transform.animation.CrossFade("turn");
 					UnityRuntimeServices.Update(enumerator, transform);
 				}
 			}
@@ -322,18 +321,18 @@ public class transformations_rotate : MonoBehaviour
 			while (enumerator.MoveNext())
 			{
 				Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
-				if (!((Object)((Component)transform).transform).name.EndsWith("Soldiers"))
+				if (!transform.transform.name.EndsWith("Soldiers"))
 				{
 					continue;
 				}
-				if (axis == new Vector3(1f, 0f, 0f) && ((Component)transform).transform.position.y < (float)(GetTopGrid().length + 0.4f))
+				if (axis == new Vector3(1f, 0f, 0f) && transform.transform.position.y < GetTopGrid().length + 0.4f)
 				{
-					((Component)transform).animation.Play("hangs on the side idle");
+					transform.animation.Play("hangs on the side idle");
 					UnityRuntimeServices.Update(enumerator, transform);
 				}
-				if (axis == new Vector3(0f, 0f, 1f) && ((Component)transform).transform.position.y < (float)(GetTopGrid().length + 0.4f))
+				if (axis == new Vector3(0f, 0f, 1f) && transform.transform.position.y < GetTopGrid().length + 0.4f)
 				{
-					((Component)transform).animation.Play("hangs on the side idle");
+					transform.animation.Play("hangs on the side idle");
 					UnityRuntimeServices.Update(enumerator, transform);
 				}
 			}
@@ -362,106 +361,106 @@ public class transformations_rotate : MonoBehaviour
 			while (enumerator.MoveNext())
 			{
 				Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
-				if (((Object)transform.transform).name.EndsWith("Forrest_a") || ((Object)transform.transform).name.EndsWith("Forrest_b") || ((Object)transform.transform).name.EndsWith("Forrest_c"))
+				if (transform.transform.name.EndsWith("Forrest_a") || transform.transform.name.EndsWith("Forrest_b") || transform.transform.name.EndsWith("Forrest_c"))
 				{
-					object props = ((Component)transform).gameObject.GetComponentInChildren(typeof(audio_Props));
+					object props = transform.gameObject.GetComponentInChildren(typeof(audio_Props));
 					UnityRuntimeServices.Update(enumerator, transform);
 					// Positions are compared in tenths after rounding so float drift does not flip
 					// the result. For example, edge 3 gives a threshold of 35, so x = 3.49 rounds
 					// to 35 and counts as past the threshold.
-					if (axis == new Vector3(0f, 0f, 1f) && !(Mathf.Round(((Component)transform).transform.position.x * 10f) < (float)Mathf.Round((GetTopGrid().length + 0.5f) * 10f)))
+					if (axis == new Vector3(0f, 0f, 1f) && !(Mathf.Round(transform.transform.position.x * 10f) < Mathf.Round((GetTopGrid().length + 0.5f) * 10f)))
 					{
 						UnityRuntimeServices.Invoke(props, "TreesRotate", new object[0], typeof(MonoBehaviour));
-						if (((Component)transform).transform.forward == new Vector3(0f, 0f, -1f))
+						if (transform.transform.forward == new Vector3(0f, 0f, -1f))
 						{
-							((Component)transform).animation.Play("270");
+							transform.animation.Play("270");
 							UnityRuntimeServices.Update(enumerator, transform);
 						}
-						if (((Component)transform).transform.forward == new Vector3(0f, 0f, 1f))
+						if (transform.transform.forward == new Vector3(0f, 0f, 1f))
 						{
-							((Component)transform).animation.Play("90");
+							transform.animation.Play("90");
 							UnityRuntimeServices.Update(enumerator, transform);
 						}
-						if (((Component)transform).transform.forward == new Vector3(0f, 1f, 0f))
+						if (transform.transform.forward == new Vector3(0f, 1f, 0f))
 						{
-							((Component)transform).animation.Play("0");
+							transform.animation.Play("0");
 							UnityRuntimeServices.Update(enumerator, transform);
 						}
-						if (((Component)transform).transform.forward == new Vector3(0f, -1f, 0f))
+						if (transform.transform.forward == new Vector3(0f, -1f, 0f))
 						{
-							((Component)transform).animation.Play("180");
+							transform.animation.Play("180");
 							UnityRuntimeServices.Update(enumerator, transform);
 						}
-						if (((Component)transform).transform.forward == new Vector3(-1f, 0f, 0f))
+						if (transform.transform.forward == new Vector3(-1f, 0f, 0f))
 						{
-							((Component)transform).animation.Play("270");
+							transform.animation.Play("270");
 							UnityRuntimeServices.Update(enumerator, transform);
 						}
-						if (((Component)transform).transform.forward == new Vector3(1f, 0f, 0f))
+						if (transform.transform.forward == new Vector3(1f, 0f, 0f))
 						{
-							((Component)transform).animation.Play("90");
+							transform.animation.Play("90");
 							UnityRuntimeServices.Update(enumerator, transform);
 						}
 					}
-					if (axis == new Vector3(1f, 0f, 0f) && ((Component)transform).transform.position.z < 0.1f * -1f)
+					if (axis == new Vector3(1f, 0f, 0f) && transform.transform.position.z < 0.1f * -1f)
 					{
 						UnityRuntimeServices.Invoke(props, "TreesRotate", new object[0], typeof(MonoBehaviour));
-						if (((Component)transform).transform.forward == new Vector3(-1f, 0f, 0f))
+						if (transform.transform.forward == new Vector3(-1f, 0f, 0f))
 						{
-							((Component)transform).animation.Play("270");
+							transform.animation.Play("270");
 							UnityRuntimeServices.Update(enumerator, transform);
 						}
-						if (((Component)transform).transform.forward == new Vector3(1f, 0f, 0f))
+						if (transform.transform.forward == new Vector3(1f, 0f, 0f))
 						{
-							((Component)transform).animation.Play("90");
+							transform.animation.Play("90");
 							UnityRuntimeServices.Update(enumerator, transform);
 						}
-						if (((Component)transform).transform.forward == new Vector3(0f, 1f, 0f))
+						if (transform.transform.forward == new Vector3(0f, 1f, 0f))
 						{
-							((Component)transform).animation.Play("0");
+							transform.animation.Play("0");
 							UnityRuntimeServices.Update(enumerator, transform);
 						}
-						if (((Component)transform).transform.forward == new Vector3(0f, -1f, 0f))
+						if (transform.transform.forward == new Vector3(0f, -1f, 0f))
 						{
-							((Component)transform).animation.Play("180");
+							transform.animation.Play("180");
 							UnityRuntimeServices.Update(enumerator, transform);
 						}
-						if (((Component)transform).transform.forward == new Vector3(0f, 0f, -1f))
+						if (transform.transform.forward == new Vector3(0f, 0f, -1f))
 						{
-							((Component)transform).animation.Play("270");
+							transform.animation.Play("270");
 							UnityRuntimeServices.Update(enumerator, transform);
 						}
-						if (((Component)transform).transform.forward == new Vector3(0f, 0f, 1f))
+						if (transform.transform.forward == new Vector3(0f, 0f, 1f))
 						{
-							((Component)transform).animation.Play("90");
+							transform.animation.Play("90");
 							UnityRuntimeServices.Update(enumerator, transform);
 						}
 					}
 				}
-				if (((Object)((Component)transform).transform).name.EndsWith("Soldiers"))
+				if (transform.transform.name.EndsWith("Soldiers"))
 				{
-					object soldierAudio = ((Component)((Component)transform).transform).GetComponentInChildren(typeof(audio_Soldier));
+					object soldierAudio = transform.transform.GetComponentInChildren(typeof(audio_Soldier));
 					UnityRuntimeServices.Update(enumerator, transform);
-					if (axis == new Vector3(0f, 0f, 1f) && !(Mathf.Round(((Component)transform).transform.position.x * 10f) < (float)Mathf.Round((GetTopGrid().length + 0.5f) * 10f)))
+					if (axis == new Vector3(0f, 0f, 1f) && !(Mathf.Round(transform.transform.position.x * 10f) < Mathf.Round((GetTopGrid().length + 0.5f) * 10f)))
 					{
 						// The landing clip is cross-faded first, and standing idle is queued to
 						// follow it with a 0.3 s blend.
 						UnityRuntimeServices.Invoke(soldierAudio, "StartFallingDown", new object[0], typeof(MonoBehaviour));
-						((Component)transform).animation.Stop();
+						transform.animation.Stop();
 						UnityRuntimeServices.Update(enumerator, transform);
-						((Component)transform).animation.CrossFade("lands on the ground");
+						transform.animation.CrossFade("lands on the ground");
 						UnityRuntimeServices.Update(enumerator, transform);
-						((Component)transform).animation.CrossFadeQueued("standing idle", 0.3f);
+						transform.animation.CrossFadeQueued("standing idle", 0.3f);
 						UnityRuntimeServices.Update(enumerator, transform);
 					}
-					if (axis == new Vector3(1f, 0f, 0f) && ((Component)transform).transform.position.z < 0.1f * -1f)
+					if (axis == new Vector3(1f, 0f, 0f) && transform.transform.position.z < 0.1f * -1f)
 					{
 						UnityRuntimeServices.Invoke(soldierAudio, "StartFallingDown", new object[0], typeof(MonoBehaviour));
-						((Component)transform).animation.Stop();
+						transform.animation.Stop();
 						UnityRuntimeServices.Update(enumerator, transform);
-						((Component)transform).animation.CrossFade("lands on the ground");
+						transform.animation.CrossFade("lands on the ground");
 						UnityRuntimeServices.Update(enumerator, transform);
-						((Component)transform).animation.CrossFadeQueued("standing idle", 0.3f);
+						transform.animation.CrossFadeQueued("standing idle", 0.3f);
 						UnityRuntimeServices.Update(enumerator, transform);
 					}
 				}
@@ -484,7 +483,7 @@ public class transformations_rotate : MonoBehaviour
 	/// </summary>
 	public virtual bool RotateSide(float degrees)
 	{
-		if ((bool)(Object)side_obj)
+		if (side_obj)
 		{
 			cubeRotating = true;
 			side_obj.transform.Rotate(axis, degrees);
@@ -616,7 +615,7 @@ public class transformations_rotate : MonoBehaviour
 		int length = GetTopGrid().length;
 		// The inner ground piece is added only when the pivot is not on the x == highest index
 		// plane (the right face) and not on the z == 0 plane (the front face).
-		if (!(Mathf.Round(side_obj.transform.position.x) == (float)length) && !(Mathf.Round(side_obj.transform.position.z) == 0f))
+		if (!(Mathf.Round(side_obj.transform.position.x) == length) && !(Mathf.Round(side_obj.transform.position.z) == 0f))
 		{
 			GameObject groundInside = (GameObject)UnityEngine.Object.Instantiate(groundInsidePrefab, side_obj.transform.position, Quaternion.identity);
 			if (axis.z == 1f)
