@@ -45,22 +45,22 @@ public class karma_score : MonoBehaviour
 		GameObject gameObject = GameObject.Find("Main Camera");
 		// Needs an object named "Main Camera" carrying tiles_karmekubes; the slot count comes from
 		// it.
-		explosion_script = (tiles_karmekubes)(object)((Component)gameObject.transform).GetComponent(typeof(tiles_karmekubes));
+		explosion_script = (tiles_karmekubes)gameObject.transform.GetComponent(typeof(tiles_karmekubes));
 		maxKarma = explosion_script.GetAmountOfKarmaToWinLevel();
-		((Component)this).transform.rotation = ((Component)Camera.main).transform.rotation;
-		Vector3 screenPoint = Camera.main.WorldToScreenPoint(((Component)this).transform.position);
+		transform.rotation = Camera.main.transform.rotation;
+		Vector3 screenPoint = Camera.main.WorldToScreenPoint(transform.position);
 		// Pins the row to a fixed pixel offset from the bottom-right corner while keeping the
 		// object's original depth.
-		screenPoint = Camera.main.ScreenToWorldPoint(new Vector3((float)Camera.main.pixelWidth - indentFromRight, indentFromBottom, screenPoint.z));
-		((Component)this).transform.position = screenPoint;
+		screenPoint = Camera.main.ScreenToWorldPoint(new Vector3(Camera.main.pixelWidth - indentFromRight, indentFromBottom, screenPoint.z));
+		transform.position = screenPoint;
 		// Centers the row left of the anchor. With maxKarma 4 and spacing 0.25: 4/2*-0.25 - 0.75 =
 		// -1.25, so slots sit at -1.25, -1.0, -0.75 and -0.5.
-		karma_position = new Vector3((float)maxKarma / 2f * -1f * distance_between - 3f * distance_between, 0f, 0f);
+		karma_position = new Vector3(maxKarma / 2f * -1f * distance_between - 3f * distance_between, 0f, 0f);
 		karmaList = new GameObject[maxKarma];
 		for (int i = 0; i < maxKarma; i = checked(i + 1))
 		{
-			GameObject gameObject2 = (GameObject)(object)UnityEngine.Object.Instantiate((UnityEngine.Object)karmaEmptyPrefab);
-			gameObject2.transform.parent = ((Component)this).transform;
+			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(karmaEmptyPrefab);
+			gameObject2.transform.parent = transform;
 			gameObject2.transform.localPosition = karma_position;
 			// The same tilt is copied to filled slots in AddKarma.
 			gameObject2.transform.localEulerAngles = new Vector3(90f, 0f, 0f);
@@ -84,15 +84,15 @@ public class karma_score : MonoBehaviour
 			GameObject[] array = karmaList;
 			GameObject gameObject = array[RuntimeServices.NormalizeArrayIndex(array, index)];
 			explosion_script.DoExplosionInKarmaScore(gameObject.transform, true);
-			GameObject gameObject2 = (GameObject)(object)UnityEngine.Object.Instantiate((UnityEngine.Object)karmaPrefab);
-			gameObject2.transform.parent = ((Component)this).transform;
+			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(karmaPrefab);
+			gameObject2.transform.parent = transform;
 			gameObject2.transform.localEulerAngles = gameObject.transform.localEulerAngles;
 			gameObject2.transform.localPosition = gameObject.transform.localPosition;
 			GameObject[] array2 = karmaList;
 			// The filled cube takes over the empty slot's place, rotation and array entry before
 			// the empty one is destroyed.
 			array2[RuntimeServices.NormalizeArrayIndex(array2, index)] = gameObject2;
-			UnityEngine.Object.Destroy((UnityEngine.Object)gameObject);
+			UnityEngine.Object.Destroy(gameObject);
 			index = checked(index + 1);
 		}
 	}
