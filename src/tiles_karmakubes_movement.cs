@@ -88,10 +88,7 @@ public class tiles_karmakubes_movement : MonoBehaviour
                 {
                     if (obj.name == "particles_movement")
                     {
-                        bool temp = false;
-
-                        var x = obj.particleEmitter;
-                        x.emit = temp;
+                        obj.particleEmitter.emit = false;
                     }
                 }
             }
@@ -121,10 +118,7 @@ public class tiles_karmakubes_movement : MonoBehaviour
         {
             if (obj.name == "particles_movement")
             {
-                bool temp = true;
-
-                var x = obj.particleEmitter;
-                x.emit = temp;
+                obj.particleEmitter.emit = true;
             }
         }
     }
