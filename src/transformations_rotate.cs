@@ -51,23 +51,23 @@ public class transformations_rotate : MonoBehaviour
 	/// </summary>
 	public virtual UnityScript.Lang.Array GetTopGrid()
 	{
-		UnityScript.Lang.Array array = GetSideArray(new Func<Transform, float>(OrderByY), 0);
-		array = QuickSort(array, new Func<Transform, Transform, float>(CompareCells));
-		// This assumes the top layer holds a square count. For example, 9 cells give num = 3. A
+		UnityScript.Lang.Array cells = GetSideArray(new Func<Transform, float>(OrderByY), 0);
+		cells = QuickSort(cells, new Func<Transform, Transform, float>(CompareCells));
+		// This assumes the top layer holds a square count. For example, 9 cells give edgeLength = 3. A
 		// count that is not square is truncated, and the leftover cells are never read.
-		int num = (int)Mathf.Sqrt(array.length);
-		UnityScript.Lang.Array array2 = new UnityScript.Lang.Array();
-		int num2 = 0;
-		for (int i = 0; i < num; i++)
+		int edgeLength = (int)Mathf.Sqrt(cells.length);
+		UnityScript.Lang.Array rows = new UnityScript.Lang.Array();
+		int cellIndex = 0;
+		for (int i = 0; i < edgeLength; i++)
 		{
-			Transform[] array3 = new Transform[num];
-			for (int j = 0; j < num; j++)
+			Transform[] row = new Transform[edgeLength];
+			for (int j = 0; j < edgeLength; j++)
 			{
-				array3[RuntimeServices.NormalizeArrayIndex(array3, j)] = (Transform)RuntimeServices.Coerce(array[num2++], typeof(Transform));
+				row[RuntimeServices.NormalizeArrayIndex(row, j)] = (Transform)RuntimeServices.Coerce(cells[cellIndex++], typeof(Transform));
 			}
-			array2.Add(new UnityScript.Lang.Array(array3));
+			rows.Add(new UnityScript.Lang.Array(row));
 		}
-		return array2;
+		return rows;
 	}
 
 	public virtual void GlowSide()
@@ -76,11 +76,11 @@ public class transformations_rotate : MonoBehaviour
 
 	public virtual void DoHangingAnimation()
 	{
-		object obj = side_obj.transform.GetComponentsInChildren(typeof(Transform));
+		object children = side_obj.transform.GetComponentsInChildren(typeof(Transform));
 		IEnumerator enumerator = default(IEnumerator);
 		try
 		{
-			enumerator = UnityRuntimeServices.GetEnumerator(obj);
+			enumerator = UnityRuntimeServices.GetEnumerator(children);
 			while (enumerator.MoveNext())
 			{
 				Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
@@ -111,12 +111,12 @@ public class transformations_rotate : MonoBehaviour
 	/// </summary>
 	public virtual float CompareCells(Transform A, Transform B)
 	{
-		float num = Mathf.Round(A.localPosition.x) - Mathf.Round(B.localPosition.x);
-		if (num == 0f)
+		float xDifference = Mathf.Round(A.localPosition.x) - Mathf.Round(B.localPosition.x);
+		if (xDifference == 0f)
 		{
 			return Mathf.Round(A.localPosition.z) - Mathf.Round(B.localPosition.z);
 		}
-		return num;
+		return xDifference;
 	}
 
 	/// <summary>
@@ -129,11 +129,11 @@ public class transformations_rotate : MonoBehaviour
 		{
 			DoSoldiersTurning();
 			DoSoldiersHangingIdle();
-			object obj = side_obj.transform.GetComponentsInChildren(typeof(Transform));
+			object children = side_obj.transform.GetComponentsInChildren(typeof(Transform));
 			IEnumerator enumerator = default(IEnumerator);
 			try
 			{
-				enumerator = UnityRuntimeServices.GetEnumerator(obj);
+				enumerator = UnityRuntimeServices.GetEnumerator(children);
 				while (enumerator.MoveNext())
 				{
 					Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
@@ -188,11 +188,11 @@ public class transformations_rotate : MonoBehaviour
 	/// </summary>
 	public virtual void DoSoldiersTurning()
 	{
-		object obj = side_obj.transform.GetComponentsInChildren(typeof(Transform));
+		object children = side_obj.transform.GetComponentsInChildren(typeof(Transform));
 		IEnumerator enumerator = default(IEnumerator);
 		try
 		{
-			enumerator = UnityRuntimeServices.GetEnumerator(obj);
+			enumerator = UnityRuntimeServices.GetEnumerator(children);
 			while (enumerator.MoveNext())
 			{
 				Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
@@ -274,11 +274,11 @@ public class transformations_rotate : MonoBehaviour
 	/// </summary>
 	public virtual void DoSoldiersTurningAnimation()
 	{
-		object obj = side_obj.transform.GetComponentsInChildren(typeof(Transform));
+		object children = side_obj.transform.GetComponentsInChildren(typeof(Transform));
 		IEnumerator enumerator = default(IEnumerator);
 		try
 		{
-			enumerator = UnityRuntimeServices.GetEnumerator(obj);
+			enumerator = UnityRuntimeServices.GetEnumerator(children);
 			while (enumerator.MoveNext())
 			{
 				Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
@@ -313,11 +313,11 @@ public class transformations_rotate : MonoBehaviour
 	/// </summary>
 	public virtual void DoSoldiersHangingIdle()
 	{
-		object obj = side_obj.transform.GetComponentsInChildren(typeof(Transform));
+		object children = side_obj.transform.GetComponentsInChildren(typeof(Transform));
 		IEnumerator enumerator = default(IEnumerator);
 		try
 		{
-			enumerator = UnityRuntimeServices.GetEnumerator(obj);
+			enumerator = UnityRuntimeServices.GetEnumerator(children);
 			while (enumerator.MoveNext())
 			{
 				Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
@@ -353,11 +353,11 @@ public class transformations_rotate : MonoBehaviour
 	/// </summary>
 	public virtual void DoTreesTurning()
 	{
-		object obj = side_obj.transform.GetComponentsInChildren(typeof(Transform));
+		object children = side_obj.transform.GetComponentsInChildren(typeof(Transform));
 		IEnumerator enumerator = default(IEnumerator);
 		try
 		{
-			enumerator = UnityRuntimeServices.GetEnumerator(obj);
+			enumerator = UnityRuntimeServices.GetEnumerator(children);
 			while (enumerator.MoveNext())
 			{
 				Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
@@ -524,29 +524,29 @@ public class transformations_rotate : MonoBehaviour
 	private UnityScript.Lang.Array GetSideArray(object orderFunc, int side)
 	{
 		Boo.Lang.Hash hash = new Boo.Lang.Hash();
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array keys = new UnityScript.Lang.Array();
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(cube_root.transform);
 		while (enumerator.MoveNext())
 		{
 			Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
 			// Rounding makes cells a fraction off a grid line share one key. For example, 1.98 and
 			// 2.02 both land in the key 2 group.
-			float num = Mathf.Round(RuntimeServices.UnboxSingle(RuntimeServices.InvokeCallable(orderFunc, new object[] { transform })));
+			float key = Mathf.Round(RuntimeServices.UnboxSingle(RuntimeServices.InvokeCallable(orderFunc, new object[] { transform })));
 			UnityRuntimeServices.Update(enumerator, transform);
-			object obj2 = hash[num];
-			if (RuntimeServices.EqualityOperator(obj2, null))
+			object group = hash[key];
+			if (RuntimeServices.EqualityOperator(group, null))
 			{
-				obj2 = new UnityScript.Lang.Array();
-				hash[num] = obj2;
-				array.Add(num);
+				group = new UnityScript.Lang.Array();
+				hash[key] = group;
+				keys.Add(key);
 			}
-			UnityRuntimeServices.Invoke(obj2, "Add", new object[] { transform }, typeof(MonoBehaviour));
+			UnityRuntimeServices.Invoke(group, "Add", new object[] { transform }, typeof(MonoBehaviour));
 			UnityRuntimeServices.Update(enumerator, transform);
 		}
 		// The keys are sorted after the loop because the hash keeps no order. Index 0 is then the
 		// smallest key.
-		array.sort();
-		return (UnityScript.Lang.Array)RuntimeServices.Coerce(hash[array[side]], typeof(UnityScript.Lang.Array));
+		keys.sort();
+		return (UnityScript.Lang.Array)RuntimeServices.Coerce(hash[keys[side]], typeof(UnityScript.Lang.Array));
 	}
 
 	/// <summary>
@@ -561,45 +561,45 @@ public class transformations_rotate : MonoBehaviour
 		// These are the starting bounds for the running min and max of the cell local positions.
 		// The pivot is placed at the center of the slice box.
 		Vector3 lower = new Vector3(100000f, 100000f, 10000f);
-		Vector3 vector = -new Vector3(100000f, 100000f, 10000f);
+		Vector3 upper = -new Vector3(100000f, 100000f, 10000f);
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(sideArray);
 		while (enumerator.MoveNext())
 		{
-			object obj2 = enumerator.Current;
-			if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", RuntimeServices.GetProperty(RuntimeServices.GetProperty(obj2, "localPosition"), "x"), lower.x)))
+			object cell = enumerator.Current;
+			if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", RuntimeServices.GetProperty(RuntimeServices.GetProperty(cell, "localPosition"), "x"), lower.x)))
 			{
-				lower.x = RuntimeServices.UnboxSingle(RuntimeServices.GetProperty(RuntimeServices.GetProperty(obj2, "localPosition"), "x"));
-				UnityRuntimeServices.Update(enumerator, obj2);
+				lower.x = RuntimeServices.UnboxSingle(RuntimeServices.GetProperty(RuntimeServices.GetProperty(cell, "localPosition"), "x"));
+				UnityRuntimeServices.Update(enumerator, cell);
 			}
-			if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", RuntimeServices.GetProperty(RuntimeServices.GetProperty(obj2, "localPosition"), "y"), lower.y)))
+			if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", RuntimeServices.GetProperty(RuntimeServices.GetProperty(cell, "localPosition"), "y"), lower.y)))
 			{
-				lower.y = RuntimeServices.UnboxSingle(RuntimeServices.GetProperty(RuntimeServices.GetProperty(obj2, "localPosition"), "y"));
-				UnityRuntimeServices.Update(enumerator, obj2);
+				lower.y = RuntimeServices.UnboxSingle(RuntimeServices.GetProperty(RuntimeServices.GetProperty(cell, "localPosition"), "y"));
+				UnityRuntimeServices.Update(enumerator, cell);
 			}
-			if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", RuntimeServices.GetProperty(RuntimeServices.GetProperty(obj2, "localPosition"), "z"), lower.z)))
+			if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", RuntimeServices.GetProperty(RuntimeServices.GetProperty(cell, "localPosition"), "z"), lower.z)))
 			{
-				lower.z = RuntimeServices.UnboxSingle(RuntimeServices.GetProperty(RuntimeServices.GetProperty(obj2, "localPosition"), "z"));
-				UnityRuntimeServices.Update(enumerator, obj2);
+				lower.z = RuntimeServices.UnboxSingle(RuntimeServices.GetProperty(RuntimeServices.GetProperty(cell, "localPosition"), "z"));
+				UnityRuntimeServices.Update(enumerator, cell);
 			}
-			if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", RuntimeServices.GetProperty(RuntimeServices.GetProperty(obj2, "localPosition"), "x"), vector.x)))
+			if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", RuntimeServices.GetProperty(RuntimeServices.GetProperty(cell, "localPosition"), "x"), upper.x)))
 			{
-				vector.x = RuntimeServices.UnboxSingle(RuntimeServices.GetProperty(RuntimeServices.GetProperty(obj2, "localPosition"), "x"));
-				UnityRuntimeServices.Update(enumerator, obj2);
+				upper.x = RuntimeServices.UnboxSingle(RuntimeServices.GetProperty(RuntimeServices.GetProperty(cell, "localPosition"), "x"));
+				UnityRuntimeServices.Update(enumerator, cell);
 			}
-			if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", RuntimeServices.GetProperty(RuntimeServices.GetProperty(obj2, "localPosition"), "y"), vector.y)))
+			if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", RuntimeServices.GetProperty(RuntimeServices.GetProperty(cell, "localPosition"), "y"), upper.y)))
 			{
-				vector.y = RuntimeServices.UnboxSingle(RuntimeServices.GetProperty(RuntimeServices.GetProperty(obj2, "localPosition"), "y"));
-				UnityRuntimeServices.Update(enumerator, obj2);
+				upper.y = RuntimeServices.UnboxSingle(RuntimeServices.GetProperty(RuntimeServices.GetProperty(cell, "localPosition"), "y"));
+				UnityRuntimeServices.Update(enumerator, cell);
 			}
-			if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", RuntimeServices.GetProperty(RuntimeServices.GetProperty(obj2, "localPosition"), "z"), vector.z)))
+			if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", RuntimeServices.GetProperty(RuntimeServices.GetProperty(cell, "localPosition"), "z"), upper.z)))
 			{
-				vector.z = RuntimeServices.UnboxSingle(RuntimeServices.GetProperty(RuntimeServices.GetProperty(obj2, "localPosition"), "z"));
-				UnityRuntimeServices.Update(enumerator, obj2);
+				upper.z = RuntimeServices.UnboxSingle(RuntimeServices.GetProperty(RuntimeServices.GetProperty(cell, "localPosition"), "z"));
+				UnityRuntimeServices.Update(enumerator, cell);
 			}
 		}
 		// This is the midpoint of the box. For example, cells spanning x 0..2 put the pivot at x =
 		// 1, so the slice turns about its own center.
-		side_obj.transform.position = (lower + vector) / 2f;
+		side_obj.transform.position = (lower + upper) / 2f;
 		IEnumerator cellEnumerator = UnityRuntimeServices.GetEnumerator(sideArray);
 		while (cellEnumerator.MoveNext())
 		{
@@ -668,24 +668,24 @@ public class transformations_rotate : MonoBehaviour
 		{
 			return new UnityScript.Lang.Array();
 		}
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
-		UnityScript.Lang.Array array2 = new UnityScript.Lang.Array();
-		object item = a[0];
+		UnityScript.Lang.Array left = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array right = new UnityScript.Lang.Array();
+		object pivot = a[0];
 		for (int i = 1; i < a.length; i++)
 		{
-			if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", RuntimeServices.InvokeCallable(cmpFunc, new object[] { a[i], item }), 0)))
+			if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", RuntimeServices.InvokeCallable(cmpFunc, new object[] { a[i], pivot }), 0)))
 			{
-				array.push(a[i]);
+				left.push(a[i]);
 			}
 			else
 			{
-				array2.push(a[i]);
+				right.push(a[i]);
 			}
 		}
-		array = QuickSort(array, cmpFunc);
-		array.Add(item);
-		array2 = QuickSort(array2, cmpFunc);
-		return array.concat(array2, new object[0]);
+		left = QuickSort(left, cmpFunc);
+		left.Add(pivot);
+		right = QuickSort(right, cmpFunc);
+		return left.concat(right, new object[0]);
 	}
 
 	public virtual void Main()
