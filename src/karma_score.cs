@@ -42,10 +42,10 @@ public class karma_score : MonoBehaviour
 
 	public void Start()
 	{
-		GameObject gameObject = GameObject.Find("Main Camera");
+		GameObject mainCamera = GameObject.Find("Main Camera");
 		// Needs an object named "Main Camera" carrying tiles_karmekubes; the slot count comes from
 		// it.
-		explosion_script = (tiles_karmekubes)gameObject.transform.GetComponent(typeof(tiles_karmekubes));
+		explosion_script = (tiles_karmekubes)mainCamera.transform.GetComponent(typeof(tiles_karmekubes));
 		maxKarma = explosion_script.GetAmountOfKarmaToWinLevel();
 		transform.rotation = Camera.main.transform.rotation;
 		Vector3 screenPoint = Camera.main.WorldToScreenPoint(transform.position);
@@ -59,14 +59,14 @@ public class karma_score : MonoBehaviour
 		karmaList = new GameObject[maxKarma];
 		for (int i = 0; i < maxKarma; i = checked(i + 1))
 		{
-			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(karmaEmptyPrefab);
-			gameObject2.transform.parent = transform;
-			gameObject2.transform.localPosition = karma_position;
+			GameObject emptySlot = (GameObject)UnityEngine.Object.Instantiate(karmaEmptyPrefab);
+			emptySlot.transform.parent = transform;
+			emptySlot.transform.localPosition = karma_position;
 			// The same tilt is copied to filled slots in AddKarma.
-			gameObject2.transform.localEulerAngles = new Vector3(90f, 0f, 0f);
+			emptySlot.transform.localEulerAngles = new Vector3(90f, 0f, 0f);
 			karma_position.x = karma_position.x + distance_between;
 			GameObject[] array = karmaList;
-			array[RuntimeServices.NormalizeArrayIndex(array, i)] = gameObject2;
+			array[RuntimeServices.NormalizeArrayIndex(array, i)] = emptySlot;
 		}
 	}
 
@@ -82,17 +82,17 @@ public class karma_score : MonoBehaviour
 		if (index < karmaList.Length)
 		{
 			GameObject[] array = karmaList;
-			GameObject gameObject = array[RuntimeServices.NormalizeArrayIndex(array, index)];
-			explosion_script.DoExplosionInKarmaScore(gameObject.transform, true);
-			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(karmaPrefab);
-			gameObject2.transform.parent = transform;
-			gameObject2.transform.localEulerAngles = gameObject.transform.localEulerAngles;
-			gameObject2.transform.localPosition = gameObject.transform.localPosition;
+			GameObject emptySlot = array[RuntimeServices.NormalizeArrayIndex(array, index)];
+			explosion_script.DoExplosionInKarmaScore(emptySlot.transform, true);
+			GameObject filledSlot = (GameObject)UnityEngine.Object.Instantiate(karmaPrefab);
+			filledSlot.transform.parent = transform;
+			filledSlot.transform.localEulerAngles = emptySlot.transform.localEulerAngles;
+			filledSlot.transform.localPosition = emptySlot.transform.localPosition;
 			GameObject[] array2 = karmaList;
 			// The filled cube takes over the empty slot's place, rotation and array entry before
 			// the empty one is destroyed.
-			array2[RuntimeServices.NormalizeArrayIndex(array2, index)] = gameObject2;
-			UnityEngine.Object.Destroy(gameObject);
+			array2[RuntimeServices.NormalizeArrayIndex(array2, index)] = filledSlot;
+			UnityEngine.Object.Destroy(emptySlot);
 			index = checked(index + 1);
 		}
 	}
