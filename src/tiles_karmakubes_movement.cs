@@ -81,14 +81,14 @@ public class tiles_karmakubes_movement : MonoBehaviour
         {
             // GetComponentInChildren(Transform) returns this object's own transform first, so the
             // loop walks the direct children only.
-            Component objs = gameObject.GetComponentInChildren(typeof(Transform));
-            if (objs)
+            Component ownTransform = gameObject.GetComponentInChildren(typeof(Transform));
+            if (ownTransform)
             {
-                foreach (Transform obj in (IEnumerable)objs)
+                foreach (Transform child in (IEnumerable)ownTransform)
                 {
-                    if (obj.name == "particles_movement")
+                    if (child.name == "particles_movement")
                     {
-                        obj.particleEmitter.emit = false;
+                        child.particleEmitter.emit = false;
                     }
                 }
             }
@@ -113,12 +113,12 @@ public class tiles_karmakubes_movement : MonoBehaviour
 
     private void TurnOnParticles()
     {
-        var objs = gameObject.GetComponentInChildren(typeof(Transform));
-        foreach (Transform obj in (IEnumerable)objs)
+        var ownTransform = gameObject.GetComponentInChildren(typeof(Transform));
+        foreach (Transform child in (IEnumerable)ownTransform)
         {
-            if (obj.name == "particles_movement")
+            if (child.name == "particles_movement")
             {
-                obj.particleEmitter.emit = true;
+                child.particleEmitter.emit = true;
             }
         }
     }
