@@ -22,8 +22,8 @@ public class tiles_karmakubes_transformations : MonoBehaviour
         startY = transform.localPosition.y;
         // Seeding from the real time gives each cube a different speed and phase. It also reseeds
         // Unity's shared random generator.
-        int var = (int)(Mathf.Round(Time.realtimeSinceStartup * 10000));
-        UnityEngine.Random.seed = var;
+        int seed = (int)(Mathf.Round(Time.realtimeSinceStartup * 10000));
+        UnityEngine.Random.seed = seed;
         // The integer Range excludes its top value, so speed is 0.025 to 0.034.
         random = UnityEngine.Random.Range(25, 35);
         speed = random / 1000f;
