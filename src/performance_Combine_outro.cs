@@ -17,7 +17,6 @@ public class performance_Combine_outro : MonoBehaviour
 	}
 	public virtual void Start()
 	{
-		performance_Combine_outro _ = this;
 		gridLength = 0;
 		// GetComponentInChildren returns this object's own Transform, so the loop walks its direct
 		// children and finds the highest rounded y among them.
@@ -34,7 +33,7 @@ public class performance_Combine_outro : MonoBehaviour
 				UnityRuntimeServices.Update(tempEnumerator1, ent);
 			}
 		}
-		_.DoCombine();
+		DoCombine();
 	}
 	/// <summary>
 	/// Groups every enabled child mesh by shared material, then builds one combined mesh per
@@ -132,7 +131,6 @@ public class performance_Combine_outro : MonoBehaviour
 	/// </summary>
 	public virtual void HideBackface()
 	{
-		performance_Combine_outro _ = this;
 		System.Collections.IEnumerator tempEnumerator3 = UnityRuntimeServices.GetEnumerator(transform.GetComponentsInChildren(typeof(Transform)));
 		Transform childCube;
 		while (tempEnumerator3.MoveNext())
@@ -162,7 +160,7 @@ public class performance_Combine_outro : MonoBehaviour
 						childCube.light.enabled = false;
 						UnityRuntimeServices.Update(tempEnumerator3, childCube);
 					}
-					_.ChangeRenderingStateOfChildrenObjects(false,childCube);
+					ChangeRenderingStateOfChildrenObjects(false,childCube);
 					UnityRuntimeServices.Update(tempEnumerator3, childCube);
 				}
 				if ((bool)childCube.gameObject.renderer)
@@ -180,7 +178,6 @@ public class performance_Combine_outro : MonoBehaviour
 	/// </summary>
 	public virtual void ChangeRenderingStateOfChildrenObjects(bool renderingState, Transform gameCell)
 	{
-		performance_Combine_outro _ = this;
 		System.Collections.IEnumerator tempEnumerator4 = UnityRuntimeServices.GetEnumerator(gameCell.transform.GetComponentInChildren(typeof(Transform)));
 		Transform childCube;
 		while (tempEnumerator4.MoveNext())
@@ -203,7 +200,7 @@ public class performance_Combine_outro : MonoBehaviour
 						UnityRuntimeServices.Update(tempEnumerator4, childCube);
 					}
 				}				
-				_.ChangeRenderingStateOfChildrenObjects(renderingState,childCube);
+				ChangeRenderingStateOfChildrenObjects(renderingState,childCube);
 				UnityRuntimeServices.Update(tempEnumerator4, childCube);
 			}		
 		}

@@ -23,12 +23,10 @@ public class performance_CubeOptimizations : MonoBehaviour
 	}
 	public virtual void ChangeRenderingStateOfBackSideObjects(bool renderingState)
 	{
-		performance_CubeOptimizations _ = this;
-		_.ChangeRenderingStateOfChildrenObjects(renderingState, backSide.transform);
+		ChangeRenderingStateOfChildrenObjects(renderingState, backSide.transform);
 	}
 	public virtual void HideBackface(GameObject cube_root)
 	{
-		performance_CubeOptimizations _ = this;
 		System.Collections.IEnumerator tempEnumerator5 = UnityRuntimeServices.GetEnumerator(cube_root.transform.GetComponentsInChildren(typeof(Transform)));
 		Transform childCube;
 		while (tempEnumerator5.MoveNext())
@@ -60,7 +58,7 @@ public class performance_CubeOptimizations : MonoBehaviour
 				{
 					continue;
 				}
-				_.ChangeRenderingStateOfChildrenObjects(false,childCube);
+				ChangeRenderingStateOfChildrenObjects(false,childCube);
 				UnityRuntimeServices.Update(tempEnumerator5, childCube);
 			}		
 		}
@@ -71,7 +69,6 @@ public class performance_CubeOptimizations : MonoBehaviour
 	/// </summary>
 	public virtual void ChangeRenderingStateOfChildrenObjects(bool renderingState, Transform gameCell)
 	{
-		performance_CubeOptimizations _ = this;
 		System.Collections.IEnumerator tempEnumerator6 = UnityRuntimeServices.GetEnumerator(gameCell.transform.GetComponentInChildren(typeof(Transform)));
 		Transform childCube;
 		while (tempEnumerator6.MoveNext())
@@ -92,7 +89,7 @@ public class performance_CubeOptimizations : MonoBehaviour
 						UnityRuntimeServices.Update(tempEnumerator6, childCube);
 					}
 				}	
-				_.ChangeRenderingStateOfChildrenObjects(renderingState,childCube);
+				ChangeRenderingStateOfChildrenObjects(renderingState,childCube);
 				UnityRuntimeServices.Update(tempEnumerator6, childCube);	
 			}		
 		}

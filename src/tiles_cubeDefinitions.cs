@@ -22,12 +22,11 @@ public class tiles_cubeDefinitions : MonoBehaviour
 	}
 	public virtual void GenerateTiles()
 	{
-		tiles_cubeDefinitions _ = this;
 		System.Object definition = (Camera.main).GetComponent(typeof(transformations_rotate));
 		topGrid = (UnityScript.Lang.Array)RuntimeServices.Coerce(UnityRuntimeServices.Invoke(definition,"GetTopGrid",new System.Object[0],typeof(MonoBehaviour)),typeof(UnityScript.Lang.Array));
 		// A top grid of length 4 gives a gridSize of 3, the index of the last row.
 		gridSize = checked(topGrid.length - 1);
-		_.InstantiateAllTiles();
+		InstantiateAllTiles();
 		// Combining runs only after every tile exists, so that all of them are merged.
 		performance_Combine _combine = ((performance_Combine)(gameObject.GetComponent(typeof(performance_Combine))));
 		if (_combine != null)
@@ -52,7 +51,6 @@ public class tiles_cubeDefinitions : MonoBehaviour
 	}
 	public virtual void InstantiateObject(int tileType, int prefabNumber, Vector3 tilePosition, Vector3 tileRotation, Transform cellObject)
 	{
-		tiles_cubeDefinitions _ = this;
 		//instanciate a new object
 		GameObject thisTile = null;
 		Vector3 newTilePosition = cellObject.position + tilePosition;
@@ -73,7 +71,7 @@ public class tiles_cubeDefinitions : MonoBehaviour
 			thisTile.name = "tile_Soldiers";
 			// Soldiers stand on a passable ground tile, which is placed at the same spot using
 			// prefab 0.
-			_.InstantiateObject(0, 0, tilePosition, tileRotation, cellObject);
+			InstantiateObject(0, 0, tilePosition, tileRotation, cellObject);
 			break;
 		case 3:
 			thisTile = (GameObject)UnityEngine.Object.Instantiate(karma[RuntimeServices.NormalizeArrayIndex(karma, prefabNumber)],newTilePosition,Quaternion.identity);
@@ -82,7 +80,7 @@ public class tiles_cubeDefinitions : MonoBehaviour
 			// Karma cubes need a tiles_karmakubes_movement component on the prefab, since Init is
 			// called on it at once.
 			UnityRuntimeServices.Invoke(temp6,"Init",new System.Object[]{new Vector3(2.5f, 4, 2.5f), new Vector3(3, 4, 1)},typeof(MonoBehaviour));
-			_.InstantiateObject(0, 0, tilePosition, tileRotation, cellObject);
+			InstantiateObject(0, 0, tilePosition, tileRotation, cellObject);
 			break;
 		}
 		//move to layer for no collision
@@ -93,7 +91,6 @@ public class tiles_cubeDefinitions : MonoBehaviour
 	}
 	public virtual void InstantiateAllTiles()
 	{
-		tiles_cubeDefinitions _ = this;
 		System.Collections.IEnumerator tempEnumerator9 = UnityRuntimeServices.GetEnumerator(gameObject.transform.GetComponentsInChildren(typeof(Transform)));
 		Transform child;
 		System.Object myTiles;
@@ -110,32 +107,32 @@ public class tiles_cubeDefinitions : MonoBehaviour
 				// corner cell gets three.
 				if (Mathf.Round(child.position.y) == checked(topGrid.length - 1))
 				{
-					_.InstantiateObject(RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile1"),"tileType")), RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile1"),"prefabNumber")), new Vector3(0, tileOffset, 0), new Vector3(0, 0, 0), child);
+					InstantiateObject(RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile1"),"tileType")), RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile1"),"prefabNumber")), new Vector3(0, tileOffset, 0), new Vector3(0, 0, 0), child);
 					UnityRuntimeServices.Update(tempEnumerator9, child);
 				}
 				if (Mathf.Round(child.position.z) == 0)
 				{
-					_.InstantiateObject(RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile2"),"tileType")), RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile2"),"prefabNumber")), new Vector3(0, 0, tileOffset*-1), new Vector3(270, 0, 0), child);
+					InstantiateObject(RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile2"),"tileType")), RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile2"),"prefabNumber")), new Vector3(0, 0, tileOffset*-1), new Vector3(270, 0, 0), child);
 					UnityRuntimeServices.Update(tempEnumerator9, child);
 				}
 				if (Mathf.Round(child.position.x) == checked(topGrid.length - 1))
 				{
-					_.InstantiateObject(RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile3"),"tileType")), RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile3"),"prefabNumber")), new Vector3(tileOffset, 0, 0), new Vector3(0, 0, 270), child);
+					InstantiateObject(RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile3"),"tileType")), RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile3"),"prefabNumber")), new Vector3(tileOffset, 0, 0), new Vector3(0, 0, 270), child);
 					UnityRuntimeServices.Update(tempEnumerator9, child);
 				}
 				if (Mathf.Round(child.position.x) == 0)
 				{
-					_.InstantiateObject(RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile4"),"tileType")), RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile4"),"prefabNumber")), new Vector3(tileOffset*-1, 0, 0), new Vector3(0, 0, 90), child);
+					InstantiateObject(RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile4"),"tileType")), RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile4"),"prefabNumber")), new Vector3(tileOffset*-1, 0, 0), new Vector3(0, 0, 90), child);
 					UnityRuntimeServices.Update(tempEnumerator9, child);
 				}
 				if (Mathf.Round(child.position.z) == checked(topGrid.length - 1))
 				{
-					_.InstantiateObject(RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile5"),"tileType")), RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile5"),"prefabNumber")), new Vector3(0, 0, tileOffset), new Vector3(90, 0, 0), child);
+					InstantiateObject(RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile5"),"tileType")), RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile5"),"prefabNumber")), new Vector3(0, 0, tileOffset), new Vector3(90, 0, 0), child);
 					UnityRuntimeServices.Update(tempEnumerator9, child);
 				}
 				if (Mathf.Round(child.position.y) == 0)
 				{
-					_.InstantiateObject(RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile6"),"tileType")), RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile6"),"prefabNumber")), new Vector3(0, tileOffset*-1, 0), new Vector3(0, 180, 180), child);
+					InstantiateObject(RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile6"),"tileType")), RuntimeServices.UnboxInt32(RuntimeServices.GetProperty(RuntimeServices.GetProperty(myTiles,"tile6"),"prefabNumber")), new Vector3(0, tileOffset*-1, 0), new Vector3(0, 180, 180), child);
 					UnityRuntimeServices.Update(tempEnumerator9, child);
 				}			
 			}		
