@@ -74,10 +74,9 @@ public class intro_AnimationControl : MonoBehaviour
 			object current = enumerator.Current;
 			if (RuntimeServices.ToBool(RuntimeServices.GetProperty(RuntimeServices.GetProperty(current, (string)"gameObject"), (string)"renderer"))) 
 			{
-				bool num = renderingState;
 				object obj = RuntimeServices.GetProperty(current, (string)"gameObject");
 				object obj2 = RuntimeServices.GetProperty(obj, (string)"renderer");
-				RuntimeServices.SetProperty(obj2, "enabled", num);
+				RuntimeServices.SetProperty(obj2, "enabled", renderingState);
 				// Writes the changed renderer back through the runtime's value-type plumbing so
 				// the enabled flag sticks on the real object.
 				UnityRuntimeServices.PropagateValueTypeChanges(new UnityRuntimeServices.ValueTypeChange[2]
@@ -92,12 +91,11 @@ public class intro_AnimationControl : MonoBehaviour
 
 	public void Init()
 	{
-		intro_AnimationControl intro_AnimationControl = this;
 		GameObject gameObject = GameObject.Find("audio_PersistentSounds");
 		script_PersistentSounds = (audio_PersistentSounds)(object)gameObject.GetComponent(typeof(audio_PersistentSounds));
 		portalObj = (Transform)(object)RuntimeServices.Coerce(RuntimeServices.GetProperty(UnityEngine.Object.Instantiate((UnityEngine.Object)portalPrefab), (string)"transform"), typeof(Transform));
 		// The portal is created up front but hidden until the cutscene makes it appear.
-		intro_AnimationControl.RenderingState(portalObj, false);
+		RenderingState(portalObj, false);
 		// Enumerating a Transform walks its direct children, so skn_gate is only found one level
 		// under the portal root; if it is absent, portalSkin stays null.
 		IEnumerator enumerator = (IEnumerator)UnityRuntimeServices.GetEnumerator(((Component)portalObj).gameObject.GetComponentInChildren(typeof(Transform)));
@@ -198,9 +196,8 @@ public class intro_AnimationControl : MonoBehaviour
 		monkFaceMat = ((Component)monkFace).renderer.material;
 		for (int i = 0; i < 5; i = checked(i + 1))
 		{
-			Transform[] array2 = karmaKube;
 			// Cube i spawns at pSphere(i+1)'s world position with no rotation.
-			array2[RuntimeServices.NormalizeArrayIndex(array2, i)] = (Transform)(object)RuntimeServices.Coerce(RuntimeServices.GetProperty(UnityEngine.Object.Instantiate((UnityEngine.Object)karmaKubePrefab, ((Component)array[RuntimeServices.NormalizeArrayIndex(array, i)]).transform.position, Quaternion.identity), (string)"transform"), typeof(Transform));
+			karmaKube[RuntimeServices.NormalizeArrayIndex(karmaKube, i)] = (Transform)(object)RuntimeServices.Coerce(RuntimeServices.GetProperty(UnityEngine.Object.Instantiate((UnityEngine.Object)karmaKubePrefab, ((Component)array[RuntimeServices.NormalizeArrayIndex(array, i)]).transform.position, Quaternion.identity), (string)"transform"), typeof(Transform));
 		}
 	}
 
@@ -259,11 +256,8 @@ public class intro_AnimationControl : MonoBehaviour
 	/// </summary>
 	public void PickUp(int number)
 	{
-		intro_AnimationControl intro_AnimationControl = this;
-		Transform[] array = karmaKube;
-		intro_AnimationControl.DoExplosion(array[RuntimeServices.NormalizeArrayIndex(array, number)], false);
-		Transform[] array2 = karmaKube;
-		UnityEngine.Object.Destroy((UnityEngine.Object)((Component)array2[RuntimeServices.NormalizeArrayIndex(array2, number)]).gameObject);
+		DoExplosion(karmaKube[RuntimeServices.NormalizeArrayIndex(karmaKube, number)], false);
+		UnityEngine.Object.Destroy((UnityEngine.Object)((Component)karmaKube[RuntimeServices.NormalizeArrayIndex(karmaKube, number)]).gameObject);
 	}
 
 	/// <summary>
