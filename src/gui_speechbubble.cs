@@ -41,13 +41,9 @@ public class gui_speechbubble : MonoBehaviour
 
 			for ( int i = 0; i < bubbleNames.length; i = checked( i + 1 ) )
 			{
-				object obj = bubbleNames[i];
+				Texture2D bubble = (Texture2D) (object) Texture2D.Instantiate( Resources.Load( (string) RuntimeServices.Coerce( bubbleNames[i], typeof( string ) ) ) );
 
-				Texture2D bubble = (Texture2D) (object) Texture2D.Instantiate( Resources.Load( (string) RuntimeServices.Coerce( obj, typeof( string ) ) ) );
-
-				Texture2D[] array = bubbles;
-
-				array[RuntimeServices.NormalizeArrayIndex( array, i )] = bubble;
+				bubbles[RuntimeServices.NormalizeArrayIndex( bubbles, i )] = bubble;
 			}
 
 			GameObject gameObject2 = GameObject.Find( "audio_PersistentSounds" );
@@ -65,8 +61,7 @@ public class gui_speechbubble : MonoBehaviour
 
 	public bool ShowGateBubble(Vector3 player_position)
 	{
-		gui_speechbubble gui_speechbubble = this;
-		return gui_speechbubble.ShowBubble( gate_bubble, player_position );
+		return ShowBubble( gate_bubble, player_position );
 	}
 
 	public bool ShowBubble( Texture2D bubble, Vector3 player_position)
@@ -84,11 +79,9 @@ public class gui_speechbubble : MonoBehaviour
 		// Fades in at 0.8 per second, about 1.25 seconds, ignoring clicks until fully visible.
 		if ( bubble_scale < 1f )
 		{
-			float a = bubble_scale;
-
 			Color color = GUI.color;
 
-			color.a = a;
+			color.a = bubble_scale;
 
 			GUI.color = color;
 
@@ -97,11 +90,9 @@ public class gui_speechbubble : MonoBehaviour
 			bubble_scale += 0.8f * Time.deltaTime;
 			if ( !(bubble_scale < 1f) )
 			{
-				float a4 = 1f;
-
 				Color color3 = GUI.color;
 
-				color3.a = a4;
+				color3.a = 1f;
 
 				GUI.color = color3;
 
@@ -134,17 +125,14 @@ public class gui_speechbubble : MonoBehaviour
 
 	public bool ShowBubbles(Vector3 player_position)
 	{
-		gui_speechbubble gui_speechbubble = this;
 		if ( !(bool) (UnityEngine.Object) script_localization )
 		{
 			return true;
 		}
 		else if ( index < bubbles.Length )
 		{
-			Texture2D[] array = bubbles;
-
-			Texture2D bubble = array[RuntimeServices.NormalizeArrayIndex(array,index)];
-			if ( gui_speechbubble.ShowBubble( bubble, player_position ) )
+			Texture2D bubble = bubbles[RuntimeServices.NormalizeArrayIndex(bubbles,index)];
+			if ( ShowBubble( bubble, player_position ) )
 			{
 				index = checked( index + 1 );
 
