@@ -46,8 +46,7 @@ public class performance_Combine : MonoBehaviour{
 			
 			curRenderer = meshFilters[i].renderer;
 			
-			MeshCombineUtility.MeshInstance instance_t = new MeshCombineUtility.MeshInstance();
-			instance = instance_t;
+			instance = new MeshCombineUtility.MeshInstance();
 			instance.mesh = filter.sharedMesh;
 			
 			if (curRenderer != null && curRenderer.enabled && instance.mesh != null) {

@@ -90,9 +90,8 @@ public class performance_Combine_outro : MonoBehaviour
 		while (tempEnumerator2.MoveNext())
 		{
 			System.Collections.DictionaryEntry de = (System.Collections.DictionaryEntry)tempEnumerator2.Current;
-			System.Object list = (System.Object)de.Value;
 			UnityRuntimeServices.Update(tempEnumerator2, (System.Object)de);
-			System.Object combinedMeshes = UnityRuntimeServices.Invoke(list,"ToArray",new System.Object[]{typeof(MeshCombineUtility.MeshInstance)},typeof(MonoBehaviour));
+			System.Object combinedMeshes = UnityRuntimeServices.Invoke(de.Value,"ToArray",new System.Object[]{typeof(MeshCombineUtility.MeshInstance)},typeof(MonoBehaviour));
 			// With a single material the combined mesh goes onto this object itself, and
 			// MeshFilter and MeshRenderer are added when absent.
 			if (hash.Count == 1)
@@ -228,9 +227,8 @@ public class performance_Combine_outro : MonoBehaviour
 				UnityEngine.Object.Destroy((UnityEngine.Object)RuntimeServices.Coerce(RuntimeServices.GetProperty(meshFilter,"gameObject"),typeof(UnityEngine.Object)));
 				continue;
 			}
-			bool temp4 = true;
 			System.Object temp5 = RuntimeServices.GetProperty(meshFilter, "renderer");
-			RuntimeServices.SetProperty(temp5, "enabled", temp4);
+			RuntimeServices.SetProperty(temp5, "enabled", true);
 			UnityRuntimeServices.PropagateValueTypeChanges(new UnityRuntimeServices.ValueTypeChange[]{new UnityRuntimeServices.MemberValueTypeChange(meshFilter, "renderer", temp5)});
 		}
 		System.Object particleFilter = gameObject.GetComponent(typeof(MeshFilter));		
