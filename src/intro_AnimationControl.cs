@@ -68,14 +68,14 @@ public class intro_AnimationControl : MonoBehaviour
 	/// </summary>
 	private void RenderingState(Transform @object, bool renderingState)
 	{
-		IEnumerator enumerator = (IEnumerator)UnityRuntimeServices.GetEnumerator(((Component)@object).gameObject.GetComponentsInChildren(typeof(Transform)));
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(@object.gameObject.GetComponentsInChildren(typeof(Transform)));
 		while (enumerator.MoveNext())
 		{
 			object current = enumerator.Current;
-			if (RuntimeServices.ToBool(RuntimeServices.GetProperty(RuntimeServices.GetProperty(current, (string)"gameObject"), (string)"renderer"))) 
+			if (RuntimeServices.ToBool(RuntimeServices.GetProperty(RuntimeServices.GetProperty(current, "gameObject"), "renderer"))) 
 			{
-				object obj = RuntimeServices.GetProperty(current, (string)"gameObject");
-				object obj2 = RuntimeServices.GetProperty(obj, (string)"renderer");
+				object obj = RuntimeServices.GetProperty(current, "gameObject");
+				object obj2 = RuntimeServices.GetProperty(obj, "renderer");
 				RuntimeServices.SetProperty(obj2, "enabled", renderingState);
 				// Writes the changed renderer back through the runtime's value-type plumbing so
 				// the enabled flag sticks on the real object.
@@ -92,19 +92,19 @@ public class intro_AnimationControl : MonoBehaviour
 	public void Init()
 	{
 		GameObject gameObject = GameObject.Find("audio_PersistentSounds");
-		script_PersistentSounds = (audio_PersistentSounds)(object)gameObject.GetComponent(typeof(audio_PersistentSounds));
-		portalObj = (Transform)(object)RuntimeServices.Coerce(RuntimeServices.GetProperty(UnityEngine.Object.Instantiate((UnityEngine.Object)portalPrefab), (string)"transform"), typeof(Transform));
+		script_PersistentSounds = (audio_PersistentSounds)gameObject.GetComponent(typeof(audio_PersistentSounds));
+		portalObj = (Transform)RuntimeServices.Coerce(RuntimeServices.GetProperty(UnityEngine.Object.Instantiate((UnityEngine.Object)portalPrefab), "transform"), typeof(Transform));
 		// The portal is created up front but hidden until the cutscene makes it appear.
 		RenderingState(portalObj, false);
 		// Enumerating a Transform walks its direct children, so skn_gate is only found one level
 		// under the portal root; if it is absent, portalSkin stays null.
-		IEnumerator enumerator = (IEnumerator)UnityRuntimeServices.GetEnumerator(((Component)portalObj).gameObject.GetComponentInChildren(typeof(Transform)));
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(portalObj.gameObject.GetComponentInChildren(typeof(Transform)));
 		while (enumerator.MoveNext())
 		{
 			object current = enumerator.Current;
-			if (RuntimeServices.EqualityOperator(RuntimeServices.GetProperty(current, (string)"name"), "skn_gate"))
+			if (RuntimeServices.EqualityOperator(RuntimeServices.GetProperty(current, "name"), "skn_gate"))
 			{
-				portalSkin = (Transform)(object)RuntimeServices.Coerce(current, typeof(Transform));
+				portalSkin = (Transform)RuntimeServices.Coerce(current, typeof(Transform));
 				UnityRuntimeServices.Update(enumerator, current);
 			}
 		}
@@ -112,75 +112,75 @@ public class intro_AnimationControl : MonoBehaviour
 		// Every lookup below is by exact child name, and the soldier and gunfire meshes also by
 		// parent name. Renaming these in the model leaves the field null and breaks the material
 		// caching below.
-		object obj = ((Component)(object)this).gameObject.GetComponentsInChildren(typeof(Transform));
+		object obj = this.gameObject.GetComponentsInChildren(typeof(Transform));
 		Transform[] array = new Transform[5];
-		IEnumerator enumerator2 = (IEnumerator)UnityRuntimeServices.GetEnumerator(obj);
+		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(obj);
 		while (enumerator2.MoveNext())
 		{
-			Transform transform = (Transform)(object)RuntimeServices.Coerce(enumerator2.Current, typeof(Transform));
-			if (((UnityEngine.Object)transform).name == "gate1:mesh_gate")
+			Transform transform = (Transform)RuntimeServices.Coerce(enumerator2.Current, typeof(Transform));
+			if (transform.name == "gate1:mesh_gate")
 			{
 				gateMesh = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
-			else if (((UnityEngine.Object)transform).name == "soldier_ref:mesh_soldier" && ((UnityEngine.Object)transform.parent).name == "soldier1")
+			else if (transform.name == "soldier_ref:mesh_soldier" && transform.parent.name == "soldier1")
 			{
 				soldier1 = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
-			else if (((UnityEngine.Object)transform).name == "soldier_ref1:mesh_soldier" && ((UnityEngine.Object)transform.parent).name == "soldier2")
+			else if (transform.name == "soldier_ref1:mesh_soldier" && transform.parent.name == "soldier2")
 			{
 				soldier2 = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
-			else if (((UnityEngine.Object)transform).name == "soldier_ref2:mesh_soldier" && ((UnityEngine.Object)transform.parent).name == "soldier3")
+			else if (transform.name == "soldier_ref2:mesh_soldier" && transform.parent.name == "soldier3")
 			{
 				soldier3 = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
-			else if (((UnityEngine.Object)transform).name == "soldier_ref:mesh_gunfire1" && ((UnityEngine.Object)transform.parent).name == "soldier1")
+			else if (transform.name == "soldier_ref:mesh_gunfire1" && transform.parent.name == "soldier1")
 			{
 				soldierGunfire1 = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
-			else if (((UnityEngine.Object)transform).name == "soldier_ref:mesh_gunfire2" && ((UnityEngine.Object)transform.parent).name == "soldier1")
+			else if (transform.name == "soldier_ref:mesh_gunfire2" && transform.parent.name == "soldier1")
 			{
 				soldierGunfire2 = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
-			else if (((UnityEngine.Object)transform).name == "monk_ref:mesh_monk")
+			else if (transform.name == "monk_ref:mesh_monk")
 			{
 				monk = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
-			else if (((UnityEngine.Object)transform).name == "monk_ref:mesh_face")
+			else if (transform.name == "monk_ref:mesh_face")
 			{
 				monkFace = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
-			else if (((UnityEngine.Object)transform).name == "pSphere1")
+			else if (transform.name == "pSphere1")
 			{
 				// The pSphere markers only give spawn positions for the five cubes; all five must
 				// exist or the spawn loop fails.
 				array[0] = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
-			else if (((UnityEngine.Object)transform).name == "pSphere2")
+			else if (transform.name == "pSphere2")
 			{
 				array[1] = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
-			else if (((UnityEngine.Object)transform).name == "pSphere3")
+			else if (transform.name == "pSphere3")
 			{
 				array[2] = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
-			else if (((UnityEngine.Object)transform).name == "pSphere4")
+			else if (transform.name == "pSphere4")
 			{
 				array[3] = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
-			else if (((UnityEngine.Object)transform).name == "pSphere5")
+			else if (transform.name == "pSphere5")
 			{
 				array[4] = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
@@ -188,16 +188,16 @@ public class intro_AnimationControl : MonoBehaviour
 		}
 		// The original materials are cached before any swap to blankMaterial, so the end of the
 		// cutscene can restore them.
-		gateMat = ((Component)gateMesh).renderer.material;
-		soldier1Mat = ((Component)soldier1).renderer.material;
-		soldier2Mat = ((Component)soldier2).renderer.material;
-		soldier3Mat = ((Component)soldier3).renderer.material;
-		monkMat = ((Component)monk).renderer.material;
-		monkFaceMat = ((Component)monkFace).renderer.material;
+		gateMat = gateMesh.renderer.material;
+		soldier1Mat = soldier1.renderer.material;
+		soldier2Mat = soldier2.renderer.material;
+		soldier3Mat = soldier3.renderer.material;
+		monkMat = monk.renderer.material;
+		monkFaceMat = monkFace.renderer.material;
 		for (int i = 0; i < 5; i = checked(i + 1))
 		{
 			// Cube i spawns at pSphere(i+1)'s world position with no rotation.
-			karmaKube[RuntimeServices.NormalizeArrayIndex(karmaKube, i)] = (Transform)(object)RuntimeServices.Coerce(RuntimeServices.GetProperty(UnityEngine.Object.Instantiate((UnityEngine.Object)karmaKubePrefab, ((Component)array[RuntimeServices.NormalizeArrayIndex(array, i)]).transform.position, Quaternion.identity), (string)"transform"), typeof(Transform));
+			karmaKube[RuntimeServices.NormalizeArrayIndex(karmaKube, i)] = (Transform)RuntimeServices.Coerce(RuntimeServices.GetProperty(UnityEngine.Object.Instantiate((UnityEngine.Object)karmaKubePrefab, array[RuntimeServices.NormalizeArrayIndex(array, i)].transform.position, Quaternion.identity), "transform"), typeof(Transform));
 		}
 	}
 
@@ -208,17 +208,17 @@ public class intro_AnimationControl : MonoBehaviour
 			// Range with int bounds excludes the upper bound, so num is 0 or 1. Each frame the
 			// muzzle flash is fully transparent or fully opaque with equal odds, giving a flicker.
 			int num = UnityEngine.Random.Range(0, 2);
-			((Component)soldierGunfire1).renderer.material = gunfireMaterial;
-			((Component)soldierGunfire2).renderer.material = gunfireMaterial;
+			soldierGunfire1.renderer.material = gunfireMaterial;
+			soldierGunfire2.renderer.material = gunfireMaterial;
 			if (num < 1)
 			{
-				((Component)soldierGunfire1).renderer.material.color = new Vector4(1f, 1f, 1f, 0f);
-				((Component)soldierGunfire2).renderer.material.color = new Vector4(1f, 1f, 1f, 0f);
+				soldierGunfire1.renderer.material.color = new Vector4(1f, 1f, 1f, 0f);
+				soldierGunfire2.renderer.material.color = new Vector4(1f, 1f, 1f, 0f);
 			}
 			else
 			{
-				((Component)soldierGunfire1).renderer.material.color = new Vector4(1f, 1f, 1f, 1f);
-				((Component)soldierGunfire2).renderer.material.color = new Vector4(1f, 1f, 1f, 1f);
+				soldierGunfire1.renderer.material.color = new Vector4(1f, 1f, 1f, 1f);
+				soldierGunfire2.renderer.material.color = new Vector4(1f, 1f, 1f, 1f);
 			}
 		}
 	}
@@ -228,12 +228,12 @@ public class intro_AnimationControl : MonoBehaviour
 	/// </summary>
 	public void DoExplosion(Transform karmaKube, bool soundEnabled)
 	{
-		GameObject gameObject = (GameObject)(object)UnityEngine.Object.Instantiate((UnityEngine.Object)karmaKubeExplosionPrefab, karmaKube.position, Quaternion.identity);
-		IEnumerator enumerator = (IEnumerator)UnityRuntimeServices.GetEnumerator(gameObject.GetComponentInChildren(typeof(Transform)));
+		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)karmaKubeExplosionPrefab, karmaKube.position, Quaternion.identity);
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(gameObject.GetComponentInChildren(typeof(Transform)));
 		while (enumerator.MoveNext())
 		{
-			Transform transform = (Transform)(object)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
-			if ((bool)((Component)transform).particleEmitter)
+			Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
+			if ((bool)transform.particleEmitter)
 			{
 				object obj = gameObject.GetComponentInChildren(typeof(audio_KarmaCube_Pickup));
 				if (soundEnabled)
@@ -242,9 +242,9 @@ public class intro_AnimationControl : MonoBehaviour
 					// the cutscene audio is handled elsewhere.
 					UnityRuntimeServices.Invoke(obj, "StartSound", new object[0], typeof(MonoBehaviour));
 				}
-				((Component)transform).particleEmitter.emit = false;
+				transform.particleEmitter.emit = false;
 				UnityRuntimeServices.Update(enumerator, transform);
-				((Component)transform).particleEmitter.Emit();
+				transform.particleEmitter.Emit();
 				UnityRuntimeServices.Update(enumerator, transform);
 			}
 		}
@@ -257,7 +257,7 @@ public class intro_AnimationControl : MonoBehaviour
 	public void PickUp(int number)
 	{
 		DoExplosion(karmaKube[RuntimeServices.NormalizeArrayIndex(karmaKube, number)], false);
-		UnityEngine.Object.Destroy((UnityEngine.Object)((Component)karmaKube[RuntimeServices.NormalizeArrayIndex(karmaKube, number)]).gameObject);
+		UnityEngine.Object.Destroy((UnityEngine.Object)karmaKube[RuntimeServices.NormalizeArrayIndex(karmaKube, number)].gameObject);
 	}
 
 	/// <summary>
@@ -268,7 +268,7 @@ public class intro_AnimationControl : MonoBehaviour
 	{
 		animation.Play("part1");
 		script_PersistentSounds.StartCoroutine_Auto(script_PersistentSounds.PlayAnimationSounds1());
-		((Component)gateMesh).renderer.material = blankMaterial;
+		gateMesh.renderer.material = blankMaterial;
 		yield return new WaitForSeconds(1f);
 		PickUp(0);
 		yield return new WaitForSeconds(2f);
@@ -276,74 +276,74 @@ public class intro_AnimationControl : MonoBehaviour
 		yield return new WaitForSeconds(3f);
 		PickUp(3);
 		yield return new WaitForSeconds(0.3f);
-		((Component)monk).renderer.material = blankMaterial;
-		((Component)monkFace).renderer.material = blankMaterial;
+		monk.renderer.material = blankMaterial;
+		monkFace.renderer.material = blankMaterial;
 		yield return new WaitForSeconds(1.6f);
 		doGunfire = true;
 		yield return new WaitForSeconds(0.6f);
 		// Gunfire must stop before the flash materials are blanked, or Update would overwrite them
 		// on the next frame.
 		doGunfire = false;
-		((Component)soldierGunfire1).renderer.material = blankMaterial;
-		((Component)soldierGunfire2).renderer.material = blankMaterial;
-		((Component)soldierGunfire1).renderer.material.color = new Vector4(1f, 1f, 1f, 0f);
-		((Component)soldierGunfire2).renderer.material.color = new Vector4(1f, 1f, 1f, 0f);
+		soldierGunfire1.renderer.material = blankMaterial;
+		soldierGunfire2.renderer.material = blankMaterial;
+		soldierGunfire1.renderer.material.color = new Vector4(1f, 1f, 1f, 0f);
+		soldierGunfire2.renderer.material.color = new Vector4(1f, 1f, 1f, 0f);
 		yield return new WaitForSeconds(1.5f);
-		((Component)soldier1).renderer.material = blankMaterial;
+		soldier1.renderer.material = blankMaterial;
 		yield return new WaitForSeconds(0.1f);
-		((Component)soldier2).renderer.material = blankMaterial;
+		soldier2.renderer.material = blankMaterial;
 		yield return new WaitForSeconds(0.1f);
-		((Component)soldier3).renderer.material = blankMaterial;
+		soldier3.renderer.material = blankMaterial;
 		animation.Stop();
 		animation.Play("part2");
-		((Component)monk).renderer.material = monkMat;
-		((Component)monkFace).renderer.material = monkFaceMat;
+		monk.renderer.material = monkMat;
+		monkFace.renderer.material = monkFaceMat;
 		yield return new WaitForSeconds(0.4f);
 		script_PersistentSounds.PlayAnimationSounds2();
 		yield return new WaitForSeconds(1.73f);
-		((Component)monk).renderer.material = blankMaterial;
-		((Component)monkFace).renderer.material = blankMaterial;
+		monk.renderer.material = blankMaterial;
+		monkFace.renderer.material = blankMaterial;
 		animation.Stop();
 		animation.Play("part4");
-		((Component)soldier1).renderer.material = soldier1Mat;
-		((Component)soldier2).renderer.material = soldier2Mat;
-		((Component)soldier3).renderer.material = soldier3Mat;
+		soldier1.renderer.material = soldier1Mat;
+		soldier2.renderer.material = soldier2Mat;
+		soldier3.renderer.material = soldier3Mat;
 		yield return new WaitForSeconds(1.05f);
-		((Component)soldier1).renderer.material = blankMaterial;
+		soldier1.renderer.material = blankMaterial;
 		animation.CrossFade("part5");
 		yield return new WaitForSeconds(0.2f);
-		((Component)soldier2).renderer.material = blankMaterial;
+		soldier2.renderer.material = blankMaterial;
 		yield return new WaitForSeconds(0.1f);
-		((Component)soldier3).renderer.material = blankMaterial;
+		soldier3.renderer.material = blankMaterial;
 		yield return new WaitForSeconds(1f);
 		animation.Stop();
 		animation.Play("part6");
-		((Component)monk).renderer.material = monkMat;
-		((Component)monkFace).renderer.material = monkFaceMat;
+		monk.renderer.material = monkMat;
+		monkFace.renderer.material = monkFaceMat;
 		yield return new WaitForSeconds(0.2f);
 		PickUp(4);
 		yield return new WaitForSeconds(0.6f);
 		PickUp(2);
-		((Component)portalObj).animation.Stop();
-		((Component)portalObj).animation.wrapMode = WrapMode.Once;
-		((Component)portalObj).animation.Play("appear");
+		portalObj.animation.Stop();
+		portalObj.animation.wrapMode = WrapMode.Once;
+		portalObj.animation.Play("appear");
 		script_PersistentSounds.StartCoroutine_Auto(script_PersistentSounds.IntroPortalAppear());
 		// The portal becomes visible only once its appear clip has started.
 		RenderingState(portalObj, true);
 		yield return new WaitForSeconds(1.5f);
-		((Component)monk).renderer.material = blankMaterial;
-		((Component)monkFace).renderer.material = blankMaterial;
-		((Component)portalObj).animation.Play("disappear");
+		monk.renderer.material = blankMaterial;
+		monkFace.renderer.material = blankMaterial;
+		portalObj.animation.Play("disappear");
 		animation.Stop();
 		animation.Play("part7");
 		yield return new WaitForSeconds(0.1f);
-		((Component)soldier1).renderer.material = soldier1Mat;
-		((Component)soldier2).renderer.material = soldier2Mat;
-		((Component)soldier3).renderer.material = soldier3Mat;
-		((Component)gateMesh).renderer.material = blankMaterial;
+		soldier1.renderer.material = soldier1Mat;
+		soldier2.renderer.material = soldier2Mat;
+		soldier3.renderer.material = soldier3Mat;
+		gateMesh.renderer.material = blankMaterial;
 		// Stopping emission lets existing portal particles fade out naturally instead of
 		// vanishing.
-		foreach (Transform child in ((Component)portalObj).gameObject.GetComponentsInChildren(typeof(Transform)))
+		foreach (Transform child in portalObj.gameObject.GetComponentsInChildren(typeof(Transform)))
 		{
 			if ((bool)child.particleEmitter)
 			{
@@ -354,20 +354,20 @@ public class intro_AnimationControl : MonoBehaviour
 		script_PersistentSounds.StartCoroutine_Auto(script_PersistentSounds.IntroPortalDisappear());
 		// Waits frame by frame until the disappear clip ends before hiding the skin, so the clip
 		// is not cut short.
-		while (((Component)portalObj).animation.IsPlaying("disappear"))
+		while (portalObj.animation.IsPlaying("disappear"))
 		{
 			yield return null;
 		}
 		RenderingState(portalSkin, false);
 		// Holds the final pose before restoring every original material.
 		yield return new WaitForSeconds(13.5f);
-		((Component)soldier1).renderer.material = soldier1Mat;
-		((Component)soldier2).renderer.material = soldier2Mat;
-		((Component)soldier3).renderer.material = soldier3Mat;
-		((Component)gateMesh).renderer.material = gateMat;
-		((Component)monk).renderer.material = monkMat;
-		((Component)monkFace).renderer.material = monkFaceMat;
-		UnityEngine.Object.Destroy((UnityEngine.Object)((Component)portalObj).gameObject);
+		soldier1.renderer.material = soldier1Mat;
+		soldier2.renderer.material = soldier2Mat;
+		soldier3.renderer.material = soldier3Mat;
+		gateMesh.renderer.material = gateMat;
+		monk.renderer.material = monkMat;
+		monkFace.renderer.material = monkFaceMat;
+		UnityEngine.Object.Destroy((UnityEngine.Object)portalObj.gameObject);
 		// The caller's callback runs last, after all materials are restored.
 		RuntimeServices.InvokeCallable(doneFunction, new object[0]);
 	}
