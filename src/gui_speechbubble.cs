@@ -32,25 +32,25 @@ public class gui_speechbubble : MonoBehaviour
 	{
 		GameObject gameObject = GameObject.Find( "Settings" );
 		// Without a Settings object, localization stays null and ShowBubbles reports done at once.
-		if ( (bool) (UnityEngine.Object) gameObject )
+		if ( (bool) gameObject )
 		{
-			script_localization = ( localization_reader) (object) gameObject.GetComponent( typeof( localization_reader ) );
+			script_localization = ( localization_reader) gameObject.GetComponent( typeof( localization_reader ) );
 			UnityScript.Lang.Array bubbleNames = script_localization.GetBubbles();
 
 			this.bubbles = new Texture2D[bubbleNames.length];
 
 			for ( int i = 0; i < bubbleNames.length; i = checked( i + 1 ) )
 			{
-				Texture2D bubble = (Texture2D) (object) Texture2D.Instantiate( Resources.Load( (string) RuntimeServices.Coerce( bubbleNames[i], typeof( string ) ) ) );
+				Texture2D bubble = (Texture2D) Texture2D.Instantiate( Resources.Load( (string) RuntimeServices.Coerce( bubbleNames[i], typeof( string ) ) ) );
 
 				bubbles[RuntimeServices.NormalizeArrayIndex( bubbles, i )] = bubble;
 			}
 
 			GameObject gameObject2 = GameObject.Find( "audio_PersistentSounds" );
 
-			script_sound = (audio_PersistentSounds) (object) gameObject2.GetComponent( typeof( audio_PersistentSounds ) );
+			script_sound = (audio_PersistentSounds) gameObject2.GetComponent( typeof( audio_PersistentSounds ) );
 
-			gate_bubble = (Texture2D) (object) Texture2D.Instantiate( Resources.Load( (string) RuntimeServices.Coerce( script_localization.GetIcon( "gate_bubble" ), typeof( string ) ) ) );
+			gate_bubble = (Texture2D) Texture2D.Instantiate( Resources.Load( (string) RuntimeServices.Coerce( script_localization.GetIcon( "gate_bubble" ), typeof( string ) ) ) );
 		}
 	}
 
@@ -70,7 +70,7 @@ public class gui_speechbubble : MonoBehaviour
 		GUIStyle gUIStyle = new GUIStyle();
 		gUIStyle.normal.background = bubble;
 		// Sits 40 pixels right of the player and 20 above, with GUI y flipped from screen y.
-		Rect screenRect = checked( new Rect( vector.x + 40f, (float) Screen.height - vector.y - (float) bubble.height - 20f, (float) bubble.width, (float) bubble.height ) );
+		Rect screenRect = new Rect( vector.x + 40f, (float) Screen.height - vector.y - (float) bubble.height - 20f, (float) bubble.width, (float) bubble.height );
 		// Pulled back left when it would run past the right screen edge.
 		if ( screenRect.xMax > (float) Screen.width )
 		{
@@ -125,7 +125,7 @@ public class gui_speechbubble : MonoBehaviour
 
 	public bool ShowBubbles(Vector3 player_position)
 	{
-		if ( !(bool) (UnityEngine.Object) script_localization )
+		if ( !(bool) script_localization )
 		{
 			return true;
 		}
