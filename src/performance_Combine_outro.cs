@@ -43,7 +43,7 @@ public class performance_Combine_outro : MonoBehaviour
 	{
 		System.Object arr = GetComponentsInChildren(typeof(MeshFilter));
 		Matrix4x4 myTransform = transform.worldToLocalMatrix;
-		System.Collections.Hashtable hash = (System.Collections.Hashtable)((System.Collections.Hashtable)new System.Collections.Hashtable());
+		System.Collections.Hashtable hash = new System.Collections.Hashtable();
 		for (int i = 0; RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", i, RuntimeServices.GetProperty(arr, "Length"))); i = checked(i + 1))
 		{
 			MeshFilter meshFilter = ((MeshFilter)RuntimeServices.Coerce(RuntimeServices.GetSlice(arr, "", new System.Object[]{ i}), typeof( MeshFilter)));
@@ -53,11 +53,11 @@ public class performance_Combine_outro : MonoBehaviour
 			else
 			{
 				Renderer curRenderer = (Renderer)RuntimeServices.Coerce(RuntimeServices.GetProperty(RuntimeServices.GetSlice(arr, "", new System.Object[]{ i}),"renderer"),typeof(Renderer));
-				MeshCombineUtility.MeshInstance instance = (MeshCombineUtility.MeshInstance)(new MeshCombineUtility.MeshInstance());
+				MeshCombineUtility.MeshInstance instance = new MeshCombineUtility.MeshInstance();
 				instance.mesh = meshFilter.sharedMesh;
 				// A child with no renderer, a disabled renderer or no mesh is left as it is and
 				// not merged.
-				if ((UnityEngine.Object)curRenderer != (UnityEngine.Object)null && curRenderer.enabled && (UnityEngine.Object)instance.mesh != (UnityEngine.Object)null)
+				if (curRenderer != null && curRenderer.enabled && instance.mesh != null)
 				{
 					// Brings each child into this object's local space, so the combined mesh lines
 					// up once it hangs under this transform.
@@ -68,14 +68,14 @@ public class performance_Combine_outro : MonoBehaviour
 						// Clamps the submesh index, so with three materials on a mesh of one
 						// submesh all three use submesh 0.
 						instance.subMeshIndex = System.Math.Min(m, checked(instance.mesh.subMeshCount - 1));
-						System.Object objects = hash[(System.Object)materials[RuntimeServices.NormalizeArrayIndex(materials, m)]];
+						System.Object objects = hash[materials[RuntimeServices.NormalizeArrayIndex(materials, m)]];
 						if (!RuntimeServices.EqualityOperator(objects, null))
 						{
 							UnityRuntimeServices.Invoke(objects,"Add",new System.Object[]{instance},typeof(MonoBehaviour));
 						}
 						else
 						{
-							objects = (System.Collections.ArrayList)(new System.Collections.ArrayList());
+							objects = new System.Collections.ArrayList();
 							UnityRuntimeServices.Invoke(objects,"Add",new System.Object[]{instance},typeof(MonoBehaviour));
 							hash.Add(materials[RuntimeServices.NormalizeArrayIndex(materials, m)], (System.Collections.ArrayList)objects);
 						}
@@ -90,7 +90,7 @@ public class performance_Combine_outro : MonoBehaviour
 		while (tempEnumerator2.MoveNext())
 		{
 			System.Collections.DictionaryEntry de = (System.Collections.DictionaryEntry)tempEnumerator2.Current;
-			UnityRuntimeServices.Update(tempEnumerator2, (System.Object)de);
+			UnityRuntimeServices.Update(tempEnumerator2, de);
 			System.Object combinedMeshes = UnityRuntimeServices.Invoke(de.Value,"ToArray",new System.Object[]{typeof(MeshCombineUtility.MeshInstance)},typeof(MonoBehaviour));
 			// With a single material the combined mesh goes onto this object itself, and
 			// MeshFilter and MeshRenderer are added when absent.
@@ -103,14 +103,14 @@ public class performance_Combine_outro : MonoBehaviour
 				MeshFilter filter = ((MeshFilter)(GetComponent(typeof(MeshFilter))));
 				filter.mesh = MeshCombineUtility.Combine((MeshCombineUtility.MeshInstance[])RuntimeServices.Coerce(combinedMeshes,typeof(MeshCombineUtility.MeshInstance[])),generateTriangleStrips);
 				renderer.material = (Material)RuntimeServices.Coerce(de.Key,typeof(Material));
-				UnityRuntimeServices.Update(tempEnumerator2, (System.Object)de);
+				UnityRuntimeServices.Update(tempEnumerator2, de);
 				renderer.enabled = true;
 			}
 			else
 			{
 				// With several materials each one gets its own child at identity local transform,
 				// because the vertices are already in this object's space.
-				GameObject go = (GameObject)(new GameObject("Combined mesh"));
+				GameObject go = new GameObject("Combined mesh");
 				go.transform.parent = transform;
 				go.transform.localScale = Vector3.one;
 				go.transform.localRotation = Quaternion.identity;
@@ -118,7 +118,7 @@ public class performance_Combine_outro : MonoBehaviour
 				go.AddComponent(typeof(MeshFilter));
 				go.AddComponent("MeshRenderer");
 				go.renderer.material = (Material)RuntimeServices.Coerce(de.Key,typeof(Material));
-				UnityRuntimeServices.Update(tempEnumerator2, (System.Object)de);
+				UnityRuntimeServices.Update(tempEnumerator2, de);
 				MeshFilter filter = ((MeshFilter)(go.GetComponent(typeof(MeshFilter))));
 				filter.mesh = MeshCombineUtility.Combine((MeshCombineUtility.MeshInstance[])RuntimeServices.Coerce(combinedMeshes,typeof(MeshCombineUtility.MeshInstance[])),generateTriangleStrips);
 			}
@@ -212,7 +212,7 @@ public class performance_Combine_outro : MonoBehaviour
 	{
 		System.Object arr = GetComponentsInChildren(typeof(MeshFilter));
 		Matrix4x4 myTransform = transform.worldToLocalMatrix;
-		System.Collections.Hashtable hash = (System.Collections.Hashtable)((System.Collections.Hashtable)new System.Collections.Hashtable());
+		System.Collections.Hashtable hash = new System.Collections.Hashtable();
 		for (int i = 0; RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", i, RuntimeServices.GetProperty(arr, "Length"))); i = checked(i + 1))
 		{
 			System.Object meshFilter = RuntimeServices.GetSlice(arr, "", new System.Object[]{i});
