@@ -74,15 +74,15 @@ public class intro_AnimationControl : MonoBehaviour
 			object current = enumerator.Current;
 			if (RuntimeServices.ToBool(RuntimeServices.GetProperty(RuntimeServices.GetProperty(current, "gameObject"), "renderer"))) 
 			{
-				object obj = RuntimeServices.GetProperty(current, "gameObject");
-				object obj2 = RuntimeServices.GetProperty(obj, "renderer");
-				RuntimeServices.SetProperty(obj2, "enabled", renderingState);
+				object childObject = RuntimeServices.GetProperty(current, "gameObject");
+				object childRenderer = RuntimeServices.GetProperty(childObject, "renderer");
+				RuntimeServices.SetProperty(childRenderer, "enabled", renderingState);
 				// Writes the changed renderer back through the runtime's value-type plumbing so
 				// the enabled flag sticks on the real object.
 				UnityRuntimeServices.PropagateValueTypeChanges(new UnityRuntimeServices.ValueTypeChange[2]
 				{
-					new UnityRuntimeServices.MemberValueTypeChange(obj, "renderer", obj2),
-					new UnityRuntimeServices.MemberValueTypeChange(current, "gameObject", obj)
+					new UnityRuntimeServices.MemberValueTypeChange(childObject, "renderer", childRenderer),
+					new UnityRuntimeServices.MemberValueTypeChange(current, "gameObject", childObject)
 				});
 				UnityRuntimeServices.Update(enumerator, current);
 			}
@@ -91,8 +91,8 @@ public class intro_AnimationControl : MonoBehaviour
 
 	public void Init()
 	{
-		GameObject gameObject = GameObject.Find("audio_PersistentSounds");
-		script_PersistentSounds = (audio_PersistentSounds)gameObject.GetComponent(typeof(audio_PersistentSounds));
+		GameObject soundsObject = GameObject.Find("audio_PersistentSounds");
+		script_PersistentSounds = (audio_PersistentSounds)soundsObject.GetComponent(typeof(audio_PersistentSounds));
 		portalObj = (Transform)RuntimeServices.Coerce(RuntimeServices.GetProperty(UnityEngine.Object.Instantiate((UnityEngine.Object)portalPrefab), "transform"), typeof(Transform));
 		// The portal is created up front but hidden until the cutscene makes it appear.
 		RenderingState(portalObj, false);
@@ -112,9 +112,9 @@ public class intro_AnimationControl : MonoBehaviour
 		// Every lookup below is by exact child name, and the soldier and gunfire meshes also by
 		// parent name. Renaming these in the model leaves the field null and breaks the material
 		// caching below.
-		object obj = this.gameObject.GetComponentsInChildren(typeof(Transform));
-		Transform[] array = new Transform[5];
-		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(obj);
+		object children = gameObject.GetComponentsInChildren(typeof(Transform));
+		Transform[] spawnMarkers = new Transform[5];
+		IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(children);
 		while (enumerator2.MoveNext())
 		{
 			Transform transform = (Transform)RuntimeServices.Coerce(enumerator2.Current, typeof(Transform));
@@ -162,27 +162,27 @@ public class intro_AnimationControl : MonoBehaviour
 			{
 				// The pSphere markers only give spawn positions for the five cubes; all five must
 				// exist or the spawn loop fails.
-				array[0] = transform;
+				spawnMarkers[0] = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
 			else if (transform.name == "pSphere2")
 			{
-				array[1] = transform;
+				spawnMarkers[1] = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
 			else if (transform.name == "pSphere3")
 			{
-				array[2] = transform;
+				spawnMarkers[2] = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
 			else if (transform.name == "pSphere4")
 			{
-				array[3] = transform;
+				spawnMarkers[3] = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
 			else if (transform.name == "pSphere5")
 			{
-				array[4] = transform;
+				spawnMarkers[4] = transform;
 				UnityRuntimeServices.Update(enumerator2, transform);
 			}
 		}
@@ -197,7 +197,7 @@ public class intro_AnimationControl : MonoBehaviour
 		for (int i = 0; i < 5; i = checked(i + 1))
 		{
 			// Cube i spawns at pSphere(i+1)'s world position with no rotation.
-			karmaKube[RuntimeServices.NormalizeArrayIndex(karmaKube, i)] = (Transform)RuntimeServices.Coerce(RuntimeServices.GetProperty(UnityEngine.Object.Instantiate((UnityEngine.Object)karmaKubePrefab, array[RuntimeServices.NormalizeArrayIndex(array, i)].transform.position, Quaternion.identity), "transform"), typeof(Transform));
+			karmaKube[RuntimeServices.NormalizeArrayIndex(karmaKube, i)] = (Transform)RuntimeServices.Coerce(RuntimeServices.GetProperty(UnityEngine.Object.Instantiate((UnityEngine.Object)karmaKubePrefab, spawnMarkers[RuntimeServices.NormalizeArrayIndex(spawnMarkers, i)].transform.position, Quaternion.identity), "transform"), typeof(Transform));
 		}
 	}
 
@@ -228,19 +228,19 @@ public class intro_AnimationControl : MonoBehaviour
 	/// </summary>
 	public void DoExplosion(Transform karmaKube, bool soundEnabled)
 	{
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)karmaKubeExplosionPrefab, karmaKube.position, Quaternion.identity);
-		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(gameObject.GetComponentInChildren(typeof(Transform)));
+		GameObject explosion = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)karmaKubeExplosionPrefab, karmaKube.position, Quaternion.identity);
+		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(explosion.GetComponentInChildren(typeof(Transform)));
 		while (enumerator.MoveNext())
 		{
 			Transform transform = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
 			if ((bool)transform.particleEmitter)
 			{
-				object obj = gameObject.GetComponentInChildren(typeof(audio_KarmaCube_Pickup));
+				object pickupSound = explosion.GetComponentInChildren(typeof(audio_KarmaCube_Pickup));
 				if (soundEnabled)
 				{
 					// The pickup sound only plays when asked; the intro cubes pass false because
 					// the cutscene audio is handled elsewhere.
-					UnityRuntimeServices.Invoke(obj, "StartSound", new object[0], typeof(MonoBehaviour));
+					UnityRuntimeServices.Invoke(pickupSound, "StartSound", new object[0], typeof(MonoBehaviour));
 				}
 				transform.particleEmitter.emit = false;
 				UnityRuntimeServices.Update(enumerator, transform);
@@ -248,7 +248,7 @@ public class intro_AnimationControl : MonoBehaviour
 				UnityRuntimeServices.Update(enumerator, transform);
 			}
 		}
-		UnityEngine.Object.Destroy((UnityEngine.Object)gameObject.gameObject, 6f);
+		UnityEngine.Object.Destroy((UnityEngine.Object)explosion.gameObject, 6f);
 	}
 
 	/// <summary>
