@@ -30,11 +30,11 @@ public class gui_speechbubble : MonoBehaviour
 
 	public void Start()
 	{
-		GameObject gameObject = GameObject.Find( "Settings" );
+		GameObject settingsObject = GameObject.Find( "Settings" );
 		// Without a Settings object, localization stays null and ShowBubbles reports done at once.
-		if ( (bool) gameObject )
+		if ( (bool) settingsObject )
 		{
-			script_localization = ( localization_reader) gameObject.GetComponent( typeof( localization_reader ) );
+			script_localization = ( localization_reader) settingsObject.GetComponent( typeof( localization_reader ) );
 			UnityScript.Lang.Array bubbleNames = script_localization.GetBubbles();
 
 			this.bubbles = new Texture2D[bubbleNames.length];
@@ -46,9 +46,9 @@ public class gui_speechbubble : MonoBehaviour
 				bubbles[RuntimeServices.NormalizeArrayIndex( bubbles, i )] = bubble;
 			}
 
-			GameObject gameObject2 = GameObject.Find( "audio_PersistentSounds" );
+			GameObject soundsObject = GameObject.Find( "audio_PersistentSounds" );
 
-			script_sound = (audio_PersistentSounds) gameObject2.GetComponent( typeof( audio_PersistentSounds ) );
+			script_sound = (audio_PersistentSounds) soundsObject.GetComponent( typeof( audio_PersistentSounds ) );
 
 			gate_bubble = (Texture2D) Texture2D.Instantiate( Resources.Load( (string) RuntimeServices.Coerce( script_localization.GetIcon( "gate_bubble" ), typeof( string ) ) ) );
 		}
@@ -66,11 +66,11 @@ public class gui_speechbubble : MonoBehaviour
 
 	public bool ShowBubble( Texture2D bubble, Vector3 player_position)
 	{
-		Vector2 vector = Camera.main.WorldToScreenPoint( player_position );
-		GUIStyle gUIStyle = new GUIStyle();
-		gUIStyle.normal.background = bubble;
+		Vector2 screenPoint = Camera.main.WorldToScreenPoint( player_position );
+		GUIStyle bubbleStyle = new GUIStyle();
+		bubbleStyle.normal.background = bubble;
 		// Sits 40 pixels right of the player and 20 above, with GUI y flipped from screen y.
-		Rect screenRect = new Rect( vector.x + 40f, (float) Screen.height - vector.y - (float) bubble.height - 20f, (float) bubble.width, (float) bubble.height );
+		Rect screenRect = new Rect( screenPoint.x + 40f, (float) Screen.height - screenPoint.y - (float) bubble.height - 20f, (float) bubble.width, (float) bubble.height );
 		// Pulled back left when it would run past the right screen edge.
 		if ( screenRect.xMax > (float) Screen.width )
 		{
@@ -85,7 +85,7 @@ public class gui_speechbubble : MonoBehaviour
 
 			GUI.color = color;
 
-			GUI.Button( screenRect, string.Empty, gUIStyle );
+			GUI.Button( screenRect, string.Empty, bubbleStyle );
 
 			bubble_scale += 0.8f * Time.deltaTime;
 			if ( !(bubble_scale < 1f) )
@@ -104,11 +104,11 @@ public class gui_speechbubble : MonoBehaviour
 		}
 		if ( Time.time < next_time )
 		{
-			GUI.Button( screenRect, string.Empty, gUIStyle );
+			GUI.Button( screenRect, string.Empty, bubbleStyle );
 
 			return false;
 		}
-		GUI.Button( screenRect, string.Empty, gUIStyle );
+		GUI.Button( screenRect, string.Empty, bubbleStyle );
 
 		if ( Input.GetMouseButtonUp( 0 ) )
 		{
