@@ -227,9 +227,9 @@ public class performance_Combine_outro : MonoBehaviour
 				UnityEngine.Object.Destroy((UnityEngine.Object)RuntimeServices.Coerce(RuntimeServices.GetProperty(meshFilter,"gameObject"),typeof(UnityEngine.Object)));
 				continue;
 			}
-			System.Object temp5 = RuntimeServices.GetProperty(meshFilter, "renderer");
-			RuntimeServices.SetProperty(temp5, "enabled", true);
-			UnityRuntimeServices.PropagateValueTypeChanges(new UnityRuntimeServices.ValueTypeChange[]{new UnityRuntimeServices.MemberValueTypeChange(meshFilter, "renderer", temp5)});
+			System.Object curRenderer = RuntimeServices.GetProperty(meshFilter, "renderer");
+			RuntimeServices.SetProperty(curRenderer, "enabled", true);
+			UnityRuntimeServices.PropagateValueTypeChanges(new UnityRuntimeServices.ValueTypeChange[]{new UnityRuntimeServices.MemberValueTypeChange(meshFilter, "renderer", curRenderer)});
 		}
 		System.Object particleFilter = gameObject.GetComponent(typeof(MeshFilter));		
 		// After a combine with several materials this object has no filter or renderer of its own.

@@ -76,10 +76,10 @@ public class tiles_cubeDefinitions : MonoBehaviour
 		case 3:
 			thisTile = (GameObject)UnityEngine.Object.Instantiate(karma[RuntimeServices.NormalizeArrayIndex(karma, prefabNumber)],newTilePosition,Quaternion.identity);
 			thisTile.name = "tile_Karmakube";
-			System.Object temp6 = thisTile.GetComponent(typeof(tiles_karmakubes_movement));			
+			System.Object movement = thisTile.GetComponent(typeof(tiles_karmakubes_movement));			
 			// Karma cubes need a tiles_karmakubes_movement component on the prefab, since Init is
 			// called on it at once.
-			UnityRuntimeServices.Invoke(temp6,"Init",new System.Object[]{new Vector3(2.5f, 4, 2.5f), new Vector3(3, 4, 1)},typeof(MonoBehaviour));
+			UnityRuntimeServices.Invoke(movement,"Init",new System.Object[]{new Vector3(2.5f, 4, 2.5f), new Vector3(3, 4, 1)},typeof(MonoBehaviour));
 			InstantiateObject(0, 0, tilePosition, tileRotation, cellObject);
 			break;
 		}
