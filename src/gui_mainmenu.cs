@@ -339,19 +339,19 @@ public class gui_mainmenu : MonoBehaviour
 		{
 			// Flags are laid out right to left from the screen's right edge, wrapping after
 			// max_flags_per_row.
-			float num = Screen.width;
-			float num2 = 0;
-			float num3 = 0;
+			float flagX = Screen.width;
+			float flagY = 0;
+			float rowHeight = 0;
 
-			int num4 = 0;
+			int flagsInRow = 0;
 
 			DictionaryEntry dictionaryEntry;
 
 			string language;
 
-			GUIStyle gUIStyle ;
+			GUIStyle flagStyle ;
 
-			Rect screenRect;
+			Rect flagRect;
 
 			IEnumerator enumerator = UnityRuntimeServices.GetEnumerator( gui_flags );
 			while ( enumerator.MoveNext() )
@@ -360,30 +360,30 @@ public class gui_mainmenu : MonoBehaviour
 
 				language = (string) RuntimeServices.Coerce( dictionaryEntry.Key, typeof( string ) );
 
-				gUIStyle = (GUIStyle) RuntimeServices.Coerce( dictionaryEntry.Value, typeof( GUIStyle ) );
+				flagStyle = (GUIStyle) RuntimeServices.Coerce( dictionaryEntry.Value, typeof( GUIStyle ) );
 
 				// The rectangle is taken after moving left by the flag width, so the flag ends at
 				// the previous x.
-				num -= gUIStyle.normal.background.width;
+				flagX -= flagStyle.normal.background.width;
 
-				screenRect = new Rect( num, num2, (float) gUIStyle.normal.background.width, (float) gUIStyle.normal.background.height );
+				flagRect = new Rect( flagX, flagY, (float) flagStyle.normal.background.width, (float) flagStyle.normal.background.height );
 
-				num3 = Mathf.Max( (float) gUIStyle.normal.background.height, num3 );
+				rowHeight = Mathf.Max( (float) flagStyle.normal.background.height, rowHeight );
 
-				num4 = checked( num4 + 1 );
+				flagsInRow = checked( flagsInRow + 1 );
 				// With max_flags_per_row at 0 the counter never equals it after the increment, so
 				// all flags stay on one row.
-				if ( num4 == max_flags_per_row )
+				if ( flagsInRow == max_flags_per_row )
 				{
-					num4 = 0;
+					flagsInRow = 0;
 
 					// Drops by the tallest flag seen so far plus a 2 pixel gap; the tallest is not
 					// reset per row.
-					num2 += num3 + 2;
+					flagY += rowHeight + 2;
 
-					num = Screen.width;
+					flagX = Screen.width;
 				}
-				if ( GUI.Button( screenRect, string.Empty, gUIStyle ) )
+				if ( GUI.Button( flagRect, string.Empty, flagStyle ) )
 				{
 					script_localization.SetLanguage( language );
 
@@ -393,9 +393,9 @@ public class gui_mainmenu : MonoBehaviour
 					// shows its swapped look.
 					ToggleFlag( selected_style );
 
-					ToggleFlag( gUIStyle );
+					ToggleFlag( flagStyle );
 
-					selected_style = gUIStyle;
+					selected_style = flagStyle;
 
 					current_lang = language;
 
@@ -410,18 +410,18 @@ public class gui_mainmenu : MonoBehaviour
 	private void ShowMainMenu( float left )
 	{
 		// Index 0 is the title texture, drawn only as spacing, so button results start at 1.
-		int num = ShowMenu( left, new object[4]
+		int clicked = ShowMenu( left, new object[4]
 		{
 			title,
 			start,
 			options,
 			credits
 		}, MenuItems.main);
-		if ( num != -1 )
+		if ( clicked != -1 )
 		{
 			script_persistentSounds.PlayClick();
 		}
-		switch ( num)
+		switch ( clicked)
 		{
 		case 1:
 			menu = MenuItems.start_game;
@@ -442,7 +442,7 @@ public class gui_mainmenu : MonoBehaviour
 
 	private void ShowOptionsMenu( float left )
 	{
-		object[] array = new object[5]
+		object[] items = new object[5]
 		{
 			title,
 
@@ -458,27 +458,27 @@ public class gui_mainmenu : MonoBehaviour
 		// Each toggle slot holds the on or off style matching the stored setting.
 		if ( !script_settings.sound_on )
 		{
-			array[1] = sound_off;
+			items[1] = sound_off;
 		}
 
 		if ( !script_settings.music_on )
 		{
-			array[2] = music_off;
+			items[2] = music_off;
 		}
 
 		if ( !script_settings.shadows_on )
 		{
-			array[3] = shadows_off;
+			items[3] = shadows_off;
 		}
 
-		int num = ShowMenu( left, array, MenuItems.options );
+		int clicked = ShowMenu( left, items, MenuItems.options );
 
-		if ( num != -1 )
+		if ( clicked != -1 )
 		{
 			script_persistentSounds.PlayClick();
 		}
 
-		switch ( num)
+		switch ( clicked)
 		{
 		case 1:
 			script_settings.sound_on = !script_settings.sound_on;
@@ -498,7 +498,7 @@ public class gui_mainmenu : MonoBehaviour
 			break;
 		default:
 			// The last item is the back button, which starts the slide back to the main page.
-			if ( num == array.Length - 1 )
+			if ( clicked == items.Length - 1 )
 			{
 				menu = MenuItems.options_out;
 			}
