@@ -65,15 +65,13 @@ public class karma_score : MonoBehaviour
 			// The same tilt is copied to filled slots in AddKarma.
 			emptySlot.transform.localEulerAngles = new Vector3(90f, 0f, 0f);
 			karma_position.x = karma_position.x + distance_between;
-			GameObject[] array = karmaList;
-			array[RuntimeServices.NormalizeArrayIndex(array, i)] = emptySlot;
+			karmaList[RuntimeServices.NormalizeArrayIndex(karmaList, i)] = emptySlot;
 		}
 	}
 
 	public GameObject GetKarma(int index)
 	{
-		GameObject[] array = karmaList;
-		return array[RuntimeServices.NormalizeArrayIndex(array, index)];
+		return karmaList[RuntimeServices.NormalizeArrayIndex(karmaList, index)];
 	}
 
 	public void AddKarma()
@@ -81,17 +79,15 @@ public class karma_score : MonoBehaviour
 		// Pickups beyond the slot count are ignored, so index never exceeds karmaList.Length.
 		if (index < karmaList.Length)
 		{
-			GameObject[] array = karmaList;
-			GameObject emptySlot = array[RuntimeServices.NormalizeArrayIndex(array, index)];
+			GameObject emptySlot = karmaList[RuntimeServices.NormalizeArrayIndex(karmaList, index)];
 			explosion_script.DoExplosionInKarmaScore(emptySlot.transform, true);
 			GameObject filledSlot = (GameObject)UnityEngine.Object.Instantiate(karmaPrefab);
 			filledSlot.transform.parent = transform;
 			filledSlot.transform.localEulerAngles = emptySlot.transform.localEulerAngles;
 			filledSlot.transform.localPosition = emptySlot.transform.localPosition;
-			GameObject[] array2 = karmaList;
 			// The filled cube takes over the empty slot's place, rotation and array entry before
 			// the empty one is destroyed.
-			array2[RuntimeServices.NormalizeArrayIndex(array2, index)] = filledSlot;
+			karmaList[RuntimeServices.NormalizeArrayIndex(karmaList, index)] = filledSlot;
 			UnityEngine.Object.Destroy(emptySlot);
 			index = checked(index + 1);
 		}
