@@ -171,11 +171,11 @@ public class algorithms_pathfinding : MonoBehaviour
     {
         for (int i = 0; i < grid.length; i++)
         {
-            Array xli = (Array)grid[i];
+            Array row = (Array)grid[i];
 
-            for (int j = 0; j < xli.length; j++)
+            for (int j = 0; j < row.length; j++)
             {
-                Transform cell = (Transform)xli[j];
+                Transform cell = (Transform)row[j];
 
                 if (this.GetCellType(cell) == 1)
                 {
@@ -289,13 +289,13 @@ public class algorithms_pathfinding : MonoBehaviour
             return null;
         }
 
-        Transform ret = (Transform)((Array)grid[x])[y];
+        Transform cell = (Transform)((Array)grid[x])[y];
 
-        if (this.GetCellType(ret) == 1)
+        if (this.GetCellType(cell) == 1)
         {
             return null;
         }
 
-        return ret;
+        return cell;
     }
 }

@@ -42,11 +42,11 @@ public class gui_credits : MonoBehaviour
 		// in the scene.
 		if (settingsObject && soundsObject)
 		{
-			gui_store gui_store = (gui_store)settingsObject.GetComponent(typeof(gui_store));
-			audio_PersistentSounds audio_PersistentSounds = (audio_PersistentSounds)soundsObject.GetComponent(typeof(audio_PersistentSounds));
-			if (gui_store.play_credits_theme)
+			gui_store settings = (gui_store)settingsObject.GetComponent(typeof(gui_store));
+			audio_PersistentSounds sounds = (audio_PersistentSounds)soundsObject.GetComponent(typeof(audio_PersistentSounds));
+			if (settings.play_credits_theme)
 			{
-				audio_PersistentSounds.PlayCreditsTheme();
+				sounds.PlayCreditsTheme();
 			}
 		}
 	}
