@@ -148,9 +148,9 @@ public class LevelTests : HostPlay
         Assert.True(cube.renderer.enabled);
         Assert.DoesNotContain(GUI.Calls, c => c.Text.StartsWith("en_bubble"));
 
-        var fade = GUI.Calls.Single(c => c.Kind == "Box" && c.Rect.width > 1024).Alpha;
+        var fade = GUI.Calls.Single(c => c.Kind == "Box" && c.Rect.width > Screen.width).Alpha;
         Run("wait 1");
-        Assert.True(GUI.Calls.Single(c => c.Kind == "Box" && c.Rect.width > 1024).Alpha < fade - 0.3f);
+        Assert.True(GUI.Calls.Single(c => c.Kind == "Box" && c.Rect.width > Screen.width).Alpha < fade - 0.3f);
         Assert.True(WaitFor(() => State == GameState.startup, 2));
         float t0 = Time.timeSinceLevelLoad;
         var portal = GameObject.Find("portal_opening(Clone)");

@@ -42,7 +42,7 @@ public class MenuTests : HostPlay
         Start();
         Run("wait 0.5", "click 512 500", "wait 1");
         Assert.Equal(MenuItems.main_out, Menu);
-        Assert.Contains(GUI.Calls, c => c.Text.StartsWith("en_sound_on_") && c.Rect.x > 512 && c.Rect.x < 1024);
+        Assert.Contains(GUI.Calls, c => c.Text.StartsWith("en_sound_on_") && c.Rect.x > 512 && c.Rect.x < Screen.width);
         Run("wait 1.5");
         Assert.Equal(MenuItems.options, Menu);
         foreach (string b in new[] { "en_sound_on_", "en_music_on_", "en_shadows_on_", "en_main_menu_" })
@@ -100,7 +100,7 @@ public class MenuTests : HostPlay
     {
         Start();
         Run("wait 0.5", "click 512 434", "wait 1");
-        var fade = GUI.Calls.Single(c => c.Kind == "Box" && c.Rect.width > 1024);
+        var fade = GUI.Calls.Single(c => c.Kind == "Box" && c.Rect.width > Screen.width);
         Assert.InRange(fade.Alpha, 0.3f, 0.6f);
         float y = Credits().y;
         Run("wait 1.5");
