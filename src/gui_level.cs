@@ -412,16 +412,16 @@ public class gui_level : MonoBehaviour
 	/// </summary>
 	public virtual GUIStyle LoadGUIStyle(string normal_path, string hover_path)
 	{
-		GUIStyle gUIStyle = new GUIStyle();
+		GUIStyle style = new GUIStyle();
 		if (normal_path != null && normal_path != string.Empty)
 		{
-			gUIStyle.normal.background = (Texture2D)UnityEngine.Object.Instantiate(Resources.Load(normal_path));
+			style.normal.background = (Texture2D)UnityEngine.Object.Instantiate(Resources.Load(normal_path));
 		}
 		if (hover_path != null && hover_path != string.Empty)
 		{
-			gUIStyle.hover.background = (Texture2D)UnityEngine.Object.Instantiate(Resources.Load(hover_path));
+			style.hover.background = (Texture2D)UnityEngine.Object.Instantiate(Resources.Load(hover_path));
 		}
-		return gUIStyle;
+		return style;
 	}
 
 	public virtual void Main()

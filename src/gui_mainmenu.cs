@@ -287,35 +287,35 @@ public class gui_mainmenu : MonoBehaviour
 
 		DictionaryEntry dictionaryEntry;
 
-		GUIStyle gUIStyle;
+		GUIStyle flagStyle;
 
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator( flags );
 		while ( enumerator.MoveNext() )
 		{
 			dictionaryEntry = (DictionaryEntry) enumerator.Current;
 
-			gUIStyle = null;
+			flagStyle = null;
 			if ( RuntimeServices.EqualityOperator( dictionaryEntry.Key, current_lang ) )
 			{
 				// The selected flag uses its active texture for both states, so hovering over it
 				// shows no change.
-				gUIStyle = LoadGUIStyle( (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( dictionaryEntry, "Value", new object[] { "active" } ), typeof( string ) ), (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( dictionaryEntry, "Value", new object[] { "active" } ), typeof( string ) ) );
+				flagStyle = LoadGUIStyle( (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( dictionaryEntry, "Value", new object[] { "active" } ), typeof( string ) ), (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( dictionaryEntry, "Value", new object[] { "active" } ), typeof( string ) ) );
 			}
 			else
 			{
-				gUIStyle = LoadGUIStyle( (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( dictionaryEntry, "Value", new object[] { "normal" } ), typeof( string ) ), (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( dictionaryEntry, "Value", new object[] { "hover" } ), typeof( string ) ) );
+				flagStyle = LoadGUIStyle( (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( dictionaryEntry, "Value", new object[] { "normal" } ), typeof( string ) ), (string) RuntimeServices.Coerce( RuntimeServices.GetSlice( dictionaryEntry, "Value", new object[] { "hover" } ), typeof( string ) ) );
 			}
 
-			gUIStyle.name = (string) RuntimeServices.Coerce( dictionaryEntry.Key, typeof( string ) );
+			flagStyle.name = (string) RuntimeServices.Coerce( dictionaryEntry.Key, typeof( string ) );
 
-			gui_flags[dictionaryEntry.Key] = gUIStyle;
+			gui_flags[dictionaryEntry.Key] = flagStyle;
 			if ( RuntimeServices.EqualityOperator( dictionaryEntry.Key, current_lang ) )
 			{
-				selected_style = gUIStyle;
+				selected_style = flagStyle;
 
 				// Swaps the current flag's textures once on load; ToggleFlag on the old and new
 				// flag later keeps only one swapped.
-				ToggleFlag(gUIStyle );
+				ToggleFlag(flagStyle );
 			}
 		}
 	}
@@ -560,19 +560,19 @@ public class gui_mainmenu : MonoBehaviour
 	/// </summary>
 	private GUIStyle LoadGUIStyle( string normal_path, string hover_path)
 	{
-		GUIStyle gUIStyle = new GUIStyle();
+		GUIStyle style = new GUIStyle();
 
 		if ( normal_path != null && normal_path != string.Empty)
 		{
-			gUIStyle.normal.background = (Texture2D) Texture2D.Instantiate( Resources.Load( normal_path ) );
+			style.normal.background = (Texture2D) Texture2D.Instantiate( Resources.Load( normal_path ) );
 		}
 
 		if ( hover_path != null && hover_path != string.Empty)
 		{
-			gUIStyle.hover.background = (Texture2D) Texture2D.Instantiate( Resources.Load( hover_path ) );
+			style.hover.background = (Texture2D) Texture2D.Instantiate( Resources.Load( hover_path ) );
 		}
 
-		return gUIStyle;
+		return style;
 	}
 
 	private void CenterLabel( float y, Texture2D texture)
