@@ -59,17 +59,17 @@ public class audio_Soundscape : MonoBehaviour
 			// name, so renaming startElement breaks it only at runtime.
 			UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_ConstantLooping)), "startElement", new object[0], typeof(MonoBehaviour));
 		}
-		foreach (GameObject element2 in randomTriggered)
+		foreach (GameObject element in randomTriggered)
 		{
-			UnityRuntimeServices.Invoke(element2.GetComponent(typeof(audio_Soundscape_RandomlyTriggered)), "startElement", new object[0], typeof(MonoBehaviour));
+			UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_RandomlyTriggered)), "startElement", new object[0], typeof(MonoBehaviour));
 		}
-		foreach (GameObject element3 in musicSequence)
+		foreach (GameObject element in musicSequence)
 		{
-			UnityRuntimeServices.Invoke(element3.GetComponent(typeof(audio_Soundscape_MusicSequence)), "startElement", new object[0], typeof(MonoBehaviour));
+			UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_MusicSequence)), "startElement", new object[0], typeof(MonoBehaviour));
 		}
-		foreach (GameObject element4 in tonesRandom)
+		foreach (GameObject element in tonesRandom)
 		{
-			UnityRuntimeServices.Invoke(element4.GetComponent(typeof(audio_Soundscape_MusicTonesRandom)), "startElement", new object[0], typeof(MonoBehaviour));
+			UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_MusicTonesRandom)), "startElement", new object[0], typeof(MonoBehaviour));
 		}
 	}
 
@@ -86,17 +86,17 @@ public class audio_Soundscape : MonoBehaviour
 			{
 				UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_ConstantLooping)), "stopElement", new object[0], typeof(MonoBehaviour));
 			}
-			foreach (GameObject element2 in randomTriggered)
+			foreach (GameObject element in randomTriggered)
 			{
-				UnityRuntimeServices.Invoke(element2.GetComponent(typeof(audio_Soundscape_RandomlyTriggered)), "stopElement", new object[0], typeof(MonoBehaviour));
+				UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_RandomlyTriggered)), "stopElement", new object[0], typeof(MonoBehaviour));
 			}
-			foreach (GameObject element3 in musicSequence)
+			foreach (GameObject element in musicSequence)
 			{
-				UnityRuntimeServices.Invoke(element3.GetComponent(typeof(audio_Soundscape_MusicSequence)), "stopElement", new object[0], typeof(MonoBehaviour));
+				UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_MusicSequence)), "stopElement", new object[0], typeof(MonoBehaviour));
 			}
-			foreach (GameObject element4 in tonesRandom)
+			foreach (GameObject element in tonesRandom)
 			{
-				UnityRuntimeServices.Invoke(element4.GetComponent(typeof(audio_Soundscape_MusicTonesRandom)), "stopElement", new object[0], typeof(MonoBehaviour));
+				UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_MusicTonesRandom)), "stopElement", new object[0], typeof(MonoBehaviour));
 			}
 		}
 	}
@@ -117,23 +117,23 @@ public class audio_Soundscape : MonoBehaviour
 					volumeLevel
 				}, typeof(MonoBehaviour));
 			}
-			foreach (GameObject element2 in randomTriggered)
+			foreach (GameObject element in randomTriggered)
 			{
-				UnityRuntimeServices.Invoke(element2.GetComponent(typeof(audio_Soundscape_RandomlyTriggered)), "updateVolume", new object[1]
+				UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_RandomlyTriggered)), "updateVolume", new object[1]
 				{
 					volumeLevel
 				}, typeof(MonoBehaviour));
 			}
-			foreach (GameObject element3 in musicSequence)
+			foreach (GameObject element in musicSequence)
 			{
-				UnityRuntimeServices.Invoke(element3.GetComponent(typeof(audio_Soundscape_MusicSequence)), "updateVolume", new object[1]
+				UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_MusicSequence)), "updateVolume", new object[1]
 				{
 					volumeLevel
 				}, typeof(MonoBehaviour));
 			}
-			foreach (GameObject element4 in tonesRandom)
+			foreach (GameObject element in tonesRandom)
 			{
-				UnityRuntimeServices.Invoke(element4.GetComponent(typeof(audio_Soundscape_MusicTonesRandom)), "updateVolume", new object[1]
+				UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_MusicTonesRandom)), "updateVolume", new object[1]
 				{
 					volumeLevel
 				}, typeof(MonoBehaviour));
@@ -155,23 +155,23 @@ public class audio_Soundscape : MonoBehaviour
 					volumeLevel
 				}, typeof(MonoBehaviour));
 			}
-			foreach (GameObject element2 in randomTriggered)
+			foreach (GameObject element in randomTriggered)
 			{
-				UnityRuntimeServices.Invoke(element2.GetComponent(typeof(audio_Soundscape_RandomlyTriggered)), "updateVolume", new object[1]
+				UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_RandomlyTriggered)), "updateVolume", new object[1]
 				{
 					volumeLevel
 				}, typeof(MonoBehaviour));
 			}
-			foreach (GameObject element3 in musicSequence)
+			foreach (GameObject element in musicSequence)
 			{
-				UnityRuntimeServices.Invoke(element3.GetComponent(typeof(audio_Soundscape_MusicSequence)), "updateVolume", new object[1]
+				UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_MusicSequence)), "updateVolume", new object[1]
 				{
 					volumeLevel
 				}, typeof(MonoBehaviour));
 			}
-			foreach (GameObject element4 in tonesRandom)
+			foreach (GameObject element in tonesRandom)
 			{
-				UnityRuntimeServices.Invoke(element4.GetComponent(typeof(audio_Soundscape_MusicTonesRandom)), "updateVolume", new object[1]
+				UnityRuntimeServices.Invoke(element.GetComponent(typeof(audio_Soundscape_MusicTonesRandom)), "updateVolume", new object[1]
 				{
 					volumeLevel
 				}, typeof(MonoBehaviour));
