@@ -93,7 +93,7 @@ public class intro_AnimationControl : MonoBehaviour
 	{
 		GameObject soundsObject = GameObject.Find("audio_PersistentSounds");
 		script_PersistentSounds = (audio_PersistentSounds)soundsObject.GetComponent(typeof(audio_PersistentSounds));
-		portalObj = (Transform)RuntimeServices.Coerce(RuntimeServices.GetProperty(UnityEngine.Object.Instantiate((UnityEngine.Object)portalPrefab), "transform"), typeof(Transform));
+		portalObj = (Transform)RuntimeServices.Coerce(RuntimeServices.GetProperty(UnityEngine.Object.Instantiate(portalPrefab), "transform"), typeof(Transform));
 		// The portal is created up front but hidden until the cutscene makes it appear.
 		RenderingState(portalObj, false);
 		// Enumerating a Transform walks its direct children, so skn_gate is only found one level
@@ -197,7 +197,7 @@ public class intro_AnimationControl : MonoBehaviour
 		for (int i = 0; i < 5; i = checked(i + 1))
 		{
 			// Cube i spawns at pSphere(i+1)'s world position with no rotation.
-			karmaKube[RuntimeServices.NormalizeArrayIndex(karmaKube, i)] = (Transform)RuntimeServices.Coerce(RuntimeServices.GetProperty(UnityEngine.Object.Instantiate((UnityEngine.Object)karmaKubePrefab, spawnMarkers[RuntimeServices.NormalizeArrayIndex(spawnMarkers, i)].transform.position, Quaternion.identity), "transform"), typeof(Transform));
+			karmaKube[RuntimeServices.NormalizeArrayIndex(karmaKube, i)] = (Transform)RuntimeServices.Coerce(RuntimeServices.GetProperty(UnityEngine.Object.Instantiate(karmaKubePrefab, spawnMarkers[RuntimeServices.NormalizeArrayIndex(spawnMarkers, i)].transform.position, Quaternion.identity), "transform"), typeof(Transform));
 		}
 	}
 
@@ -228,7 +228,7 @@ public class intro_AnimationControl : MonoBehaviour
 	/// </summary>
 	public void DoExplosion(Transform karmaKube, bool soundEnabled)
 	{
-		GameObject explosion = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)karmaKubeExplosionPrefab, karmaKube.position, Quaternion.identity);
+		GameObject explosion = (GameObject)UnityEngine.Object.Instantiate(karmaKubeExplosionPrefab, karmaKube.position, Quaternion.identity);
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(explosion.GetComponentInChildren(typeof(Transform)));
 		while (enumerator.MoveNext())
 		{
@@ -248,7 +248,7 @@ public class intro_AnimationControl : MonoBehaviour
 				UnityRuntimeServices.Update(enumerator, transform);
 			}
 		}
-		UnityEngine.Object.Destroy((UnityEngine.Object)explosion.gameObject, 6f);
+		UnityEngine.Object.Destroy(explosion.gameObject, 6f);
 	}
 
 	/// <summary>
@@ -257,7 +257,7 @@ public class intro_AnimationControl : MonoBehaviour
 	public void PickUp(int number)
 	{
 		DoExplosion(karmaKube[RuntimeServices.NormalizeArrayIndex(karmaKube, number)], false);
-		UnityEngine.Object.Destroy((UnityEngine.Object)karmaKube[RuntimeServices.NormalizeArrayIndex(karmaKube, number)].gameObject);
+		UnityEngine.Object.Destroy(karmaKube[RuntimeServices.NormalizeArrayIndex(karmaKube, number)].gameObject);
 	}
 
 	/// <summary>
@@ -367,7 +367,7 @@ public class intro_AnimationControl : MonoBehaviour
 		gateMesh.renderer.material = gateMat;
 		monk.renderer.material = monkMat;
 		monkFace.renderer.material = monkFaceMat;
-		UnityEngine.Object.Destroy((UnityEngine.Object)portalObj.gameObject);
+		UnityEngine.Object.Destroy(portalObj.gameObject);
 		// The caller's callback runs last, after all materials are restored.
 		RuntimeServices.InvokeCallable(doneFunction, new object[0]);
 	}
